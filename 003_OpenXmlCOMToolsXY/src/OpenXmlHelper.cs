@@ -84,7 +84,7 @@ namespace OpenXmlCOMToolsXY
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
                 // Groups can be nested. FindTargetShape walks down one grpSp level at a time until
                 // it reaches a non-group element.
-                if (targetShape.LocalName == "grpSp") 
+                if (targetShape?.LocalName == "grpSp") 
                 {
                     targetShape = FindTargetShape(targetShape, shapeIdStr);
                 }
@@ -148,7 +148,7 @@ namespace OpenXmlCOMToolsXY
                 ShapeTree shapeTree = slidePart.Slide.CommonSlideData.ShapeTree;
                 string shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeId);
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
-                if (targetShape.LocalName == "grpSp") 
+                if (targetShape?.LocalName == "grpSp") 
                 {
                     targetShape = FindTargetShape(targetShape, shapeIdStr);
                     // For a grouped shape, the innermost group (left in _father) is scanned first.
@@ -315,7 +315,7 @@ namespace OpenXmlCOMToolsXY
                 ShapeTree shapeTree = slidePart.Slide.CommonSlideData.ShapeTree;
                 string shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeId);
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
-                if (targetShape.LocalName == "grpSp")
+                if (targetShape?.LocalName == "grpSp")
                 {
                     targetShape = FindTargetShape(targetShape, shapeIdStr);
                     // Group line properties are computed first but always replaced by the shape's
@@ -364,7 +364,7 @@ namespace OpenXmlCOMToolsXY
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
                 string resultStr = string.Empty;
                 bool nullFill = false;
-                if (targetShape.LocalName == "grpSp") 
+                if (targetShape?.LocalName == "grpSp") 
                 {
                     targetShape = FindTargetShape(targetShape, shapeIdStr);
                     // The out flag here is the group's own hasFillProp, despite its name. It is
@@ -755,7 +755,7 @@ namespace OpenXmlCOMToolsXY
                 ShapeTree shapeTree = slidePart.Slide.CommonSlideData.ShapeTree;
                 string shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeId);
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
-                if (targetShape.LocalName == "grpSp")
+                if (targetShape?.LocalName == "grpSp")
                 {
                     targetShape = FindTargetShape(targetShape, shapeIdStr);
                 }
@@ -914,6 +914,7 @@ namespace OpenXmlCOMToolsXY
                 ShapeTree shapeTree = slidePart.Slide.CommonSlideData.ShapeTree;
                 shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeID);
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
+                if (targetShape == null) return false;
                 foreach (var p in targetShape)
                 {
                     // An mc:AlternateContent Choice is read as content that the converter cannot
@@ -999,6 +1000,7 @@ namespace OpenXmlCOMToolsXY
                 ShapeTree shapeTree = slidePart.Slide.CommonSlideData.ShapeTree;
                 shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeID);
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
+                if (targetShape == null) return false;
                 foreach (var p in targetShape)
                 {
                     if (p.LocalName == spPr)
@@ -1086,6 +1088,7 @@ namespace OpenXmlCOMToolsXY
                 shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeID);
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
                 returnValue = "";
+                if (targetShape == null) return returnValue;
                 foreach (var p in targetShape)
                 {
                     if (p.LocalName == "txBody")
@@ -1141,6 +1144,30 @@ namespace OpenXmlCOMToolsXY
                 doc.Close();
                 return returnValue;
             }
+        }
+        /// <summary>
+        /// 获取主题色的ARGB值
+        /// </summary>
+        /// <param name="schemeColor"></param>
+        /// <returns></returns>
+        private string GetSchemeColorInfomation(C.SchemeColor schemeColor)
+        {
+            int lumMod = 0;
+            var luminanceModulation = schemeColor.GetFirstChild<C.LuminanceModulation>();
+            if (luminanceModulation != null)
+            {
+                lumMod = luminanceModulation.Val.Value / 1000;
+            }
+            return "FF" + GetSchemeColorPPTX2010(schemeColor.Val.Value, lumMod);
+        }
+        /// <summary>
+        /// 获取RGB颜色的ARGB值
+        /// </summary>
+        /// <param name="rgbColor"></param>
+        /// <returns></returns>
+        private string GetRgbColorModelHex(C.RgbColorModelHex rgbColor)
+        {
+            return "FF" + rgbColor.Val.Value;
         }
         /// <summary>
         /// A fixed theme colour table keyed by the scheme slot and a lumOff code, giving RRGGBB
@@ -2383,7 +2410,7 @@ namespace OpenXmlCOMToolsXY
                 ShapeTree shapeTree = slidePart.Slide.CommonSlideData.ShapeTree;
                 string shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeId);
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
-                if (targetShape.LocalName == "grpSp")
+                if (targetShape?.LocalName == "grpSp")
                 {
                     targetShape = FindTargetShape(targetShape, shapeIdStr);
                 }
@@ -2498,7 +2525,7 @@ namespace OpenXmlCOMToolsXY
                 ShapeTree shapeTree = slidePart.Slide.CommonSlideData.ShapeTree;
                 string shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeId);
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
-                if (targetShape.LocalName == "grpSp")
+                if (targetShape?.LocalName == "grpSp")
                 {
                     targetShape = FindTargetShape(targetShape, shapeIdStr);
                     // The group's text body is read first, but the shape's own result at line 2354
