@@ -156,6 +156,7 @@ namespace Prilano.Media
             waveFileWriter = null;
 
             MediaUtils.WaveToMP3(wavPath, mp3Path, 128);
+            State = RecordState.Stopped;
             Stopped.Invoke(this, EventArgs.Empty);
         }
 
@@ -171,7 +172,7 @@ namespace Prilano.Media
             int writeLength = (int)Math.Min(maxFileLength - waveFileWriter.Length, e.BytesRecorded);
             if (writeLength > 0)
             {
-                waveFileWriter.Write(buffer, 0, bytes);
+                waveFileWriter.Write(buffer, 0, writeLength);
                 Duration = MediaUtils.GetMsByLength(waveFileWriter.Length, waveFileWriter.WaveFormat.AverageBytesPerSecond);
                 TimeChange.Invoke(this, EventArgs.Empty);
             }
