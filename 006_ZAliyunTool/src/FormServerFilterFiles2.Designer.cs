@@ -214,6 +214,7 @@ namespace ZAliyunTool
                 };
                 timerclosing.Interval = 500;
                 timerclosing.Start();
+                return;
             }
             else
             {
@@ -542,6 +543,7 @@ namespace ZAliyunTool
                                 InitUpodateFiles();
                                 ReadNeedReuploadFiles();
                                 RemoveServerFiles(CurrentClient);
+                                needUplpadCount = ListNeedUploadFiles.Count;
                                 StartUploadFiles(CurrentClient);
                             }
                             catch (Exception ex)
@@ -1112,6 +1114,7 @@ namespace ZAliyunTool
                     var request1 = new Aliyun.OSS.InitiateMultipartUploadRequest(BucketName, key, metadata);
                     var result = CurrentClient.InitiateMultipartUpload(request1);
                     CurrentFileInfo.UploadId = result.UploadId;
+                    lstParts.Clear();
                 }
             }
 
