@@ -379,15 +379,12 @@ namespace EnhancedCOMToolsXY
 		public static object Binary_UnSerialize(string filename)
 		{
 			object result = null;
-			MessageBox.Show("0");
 			try
 			{
 				using (FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read))
 				{
-					MessageBox.Show("1");
 					BinaryFormatter binaryFormatter = new BinaryFormatter();
 					result = binaryFormatter.Deserialize(fileStream);
-					MessageBox.Show("2");
 				}
 			}
 			catch (Exception e1)

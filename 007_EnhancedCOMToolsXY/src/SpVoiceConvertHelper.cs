@@ -1,5 +1,4 @@
 using CoreAudioApi;
-using EnhancedCOMToolsXY.AudioHelper;
 using Microsoft.Speech.AudioFormat;
 using Microsoft.Speech.Synthesis;
 using NAudio.Lame;

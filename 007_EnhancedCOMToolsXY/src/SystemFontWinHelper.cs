@@ -1,4 +1,3 @@
-using EnhancedCOMToolsXY.CommonHelper.Extensions;
 using Microsoft.Win32;
 using System;
 using System.IO;
@@ -22,7 +21,7 @@ namespace EnhancedCOMToolsXY
             foreach (var fontFamily in fonts)
             {
                 //查找所有字体包含的文本,优先匹配文件名
-                var fontReginsterName = fontEntityNames.FirstOrDefault(k => k.Substring(0, k.IndexOf('(') == -1 ? k.Length - 1 : k.IndexOf('(')).Replace(" ", "").ToLower() == fontFamily.Replace(" ", "").ToLower());
+                var fontReginsterName = fontEntityNames.FirstOrDefault(k => k.Substring(0, k.IndexOf('(') == -1 ? k.Length : k.IndexOf('(')).Replace(" ", "").ToLower() == fontFamily.Replace(" ", "").ToLower());
                 if (!string.IsNullOrEmpty(fontReginsterName))
                 {
                     var fontEntityName = currentUserFontsSubKey1.GetValue(fontReginsterName).ToString();
