@@ -1,9 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using Drabenex.Course.WPF.Business;
 using System.Windows.Input;
 using Newtonsoft.Json.Linq;
-using WPF.JsonClasses;
 using Drabenex.Course.WPF.CommonLibrary;
 using System.Windows.Controls.Primitives;
 

@@ -1,7 +1,7 @@
 using cwber;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
-using Drabenex.Course.WPF.CoursePageLibrary.Common;
+using Drabenex.Course.WPF.CommonLibrary;
 using System;
 using System.Diagnostics;
 using System.Linq;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json.Linq;
-using Drabenex.Course.WPF.CoursePageLibrary.Common;
 using System;
 using System.Windows;
 using System.Windows.Controls;

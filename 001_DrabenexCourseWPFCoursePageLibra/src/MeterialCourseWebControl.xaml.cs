@@ -515,8 +515,12 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             this.isLoading = true;
             //获取作品列表、范例和搜索
             String urlStr = "http://" + AppUtil.AppRemoteServe + "/template/queryPage?queryType=2&pageNumber={0}&pageSize={1}&typeCode={2}&q={3}&isClient=true&isFlow=true";
-            // The page number sent to the server is always pageNumberx. The pageNumber argument
-            // does not reach the URL.
+            // A scroll-append asks for the page after the last one loaded; any other call asks
+            // for the page it is given.
+            if (!this.isScroll)
+            {
+                this.pageNumberx = Convert.ToInt32(pageNumber);
+            }
             urlStr = String.Format(urlStr, pageNumberx, pageSize, classType, searchText);
             if (!String.IsNullOrEmpty(picId))
             {
@@ -624,7 +628,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
              * */
             wc.OpenReadAsync(new Uri(urlStr));
             // pageNumberx is incremented as soon as the request starts, so the next scroll-load
-            // asks for the following page. Callers that begin a new list set it back to 0 first.
+            // asks for the following page.
             this.pageNumberx++;
         }
 

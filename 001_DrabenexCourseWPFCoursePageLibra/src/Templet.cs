@@ -1,9 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Gif.Components;
 using Drabenex.Course.WPF.CommonLibrary;
-using Drabenex.Course.WPF.Business;
 using System.Windows.Controls.Primitives;
 namespace Drabenex.Course.WPF.CoursePageLibrary
 {

@@ -3,21 +3,6 @@ using System.Windows.Controls;
 namespace Drabenex.Course.WPF.CourseFAnimationLibrary
 {
     /// <summary>
-    /// 动画库主页面分页控件绑定类
-    /// </summary>
-    public class ChangePagedEventArgs : EventArgs
-    {
-        /// <summary>
-        /// 当前页数
-        /// </summary>
-        public int PageIndex { get; set; }
-        /// <summary>
-        /// 最大页数
-        /// </summary>
-        public int PageMaxCount { get; set; }
-    }
-
-    /// <summary>
     /// 动画库主页面素材每个影片信息类
     /// </summary>
     public class TempletInfo

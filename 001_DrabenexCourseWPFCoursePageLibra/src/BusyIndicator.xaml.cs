@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Drabenex.Course.WPF.CourseFAnimationLibrary
+namespace Drabenex.Course.WPF.CoursePageLibrary
 {
     public partial class BusyIndicator : UserControl
     {
