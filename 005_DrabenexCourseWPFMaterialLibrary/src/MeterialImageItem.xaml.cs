@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Drabenex.Course.WPF.CourseFAnimationLibrary;
 
 namespace Drabenex.Course.WPF.MaterialLibrary
 {
@@ -175,6 +176,14 @@ namespace Drabenex.Course.WPF.MaterialLibrary
 
         private void tbInsert_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
+            InsertImage();
+        }
+
+        /// <summary>
+        /// A web tile is inserted by the web pane; the local tile overrides this.
+        /// </summary>
+        protected virtual void InsertImage()
+        {
             AppUtil.MeterialImageWebControl.InsertImage(this);
         }
 
@@ -185,7 +194,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
         {
             if (e.ClickCount == 2)
             {
-                AppUtil.MeterialImageWebControl.InsertImage(this);
+                InsertImage();
             }
         }
 

@@ -1,4 +1,4 @@
-using MaterialLibrary;
+using Drabenex.Course.WPF.CourseFAnimationLibrary;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -55,7 +55,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
 
         /// <summary>
         /// isScroll tells InitLocalListData to append the next page instead of clearing the list
-        /// and starting at page 0.
+        /// and showing the page it is given.
         /// </summary>
         bool isLoading = false;
         bool isScroll = false;
@@ -84,9 +84,9 @@ namespace Drabenex.Course.WPF.MaterialLibrary
                     else
                     {
                         string currentPath = "";
-                        if (AppUtil.MaterialMainWindow.CurrentMeterialTypeItem != null)
+                        if (AppUtil.MaterialMainWindow.CurrentLocalMeterialTypeItem != null)
                         {
-                            currentPath = AppUtil.MaterialMainWindow.CurrentMeterialTypeItem.MeterialImageTypeInfo.Code;
+                            currentPath = AppUtil.MaterialMainWindow.CurrentLocalMeterialTypeItem.MeterialImageTypeInfo.Code;
                         }
 
                         InitLocalListData("", "30", currentPath, this.SearchText); //当前类型的文件夹、搜索文件名
@@ -372,7 +372,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
             // below the ones already shown.
             if (!isScroll)
             {
-                pageNumberx = 0;
+                pageNumberx = Convert.ToInt32(pageNumber);
                 DisposeLocalListData();
             }
 

@@ -8,6 +8,7 @@ using System.Windows.Media;
 using System.Net;
 using System.Security.Cryptography;
 using Drabenex.Course.CourseFAnimationLibrary;
+using Drabenex.Course.WPF.CommonLibrary;
 using Newtonsoft.Json;
 
 
@@ -17,7 +18,7 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
     /// Static settings shared by the whole application: paths, server addresses, skin brushes,
     /// proxy login and the GUID map.
     /// </summary>
-    public static class AppUtil
+    public static partial class AppUtil
     {
         public static double AppWidth;
         public static double AppHeight;
