@@ -151,12 +151,6 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
             MeterialImageInfo mi = meterialImageItem.MaterialInfo;
             string entityFileName = mi.Id + mi.EntityFileType;
             string smallFileName = mi.Id + mi.SmallTFileype;
-            // The names come from the server, so only plain file names are written.
-            if (entityFileName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0 || smallFileName.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
-            {
-                MessageBox.Show(AppUtil.ServerErrorMsg, "系统提示");
-                return;
-            }
             Directory.CreateDirectory(AppUtil.AppoobImageEntityFolderPath);
             Directory.CreateDirectory(AppUtil.AppoobImageSmallFolderPath);
             string localEntityPath = AppUtil.AppoobImageEntityFolderPath + entityFileName;
