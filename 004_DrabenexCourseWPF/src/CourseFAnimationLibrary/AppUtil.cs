@@ -18,7 +18,7 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
     /// Static settings shared by the whole application: paths, server addresses, skin brushes,
     /// proxy login and the GUID map.
     /// </summary>
-    public static partial class AppUtil
+    public static class AppUtil
     {
         public static double AppWidth;
         public static double AppHeight;
@@ -374,6 +374,30 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
         public static string AppoobImagePrewFolderPath = AppoobImagePath + @"Prew\";
         public static string AppoobImageEntityFolderPath = AppoobImagePath + @"Entity\";
         public static string AppoobImageSmallFolderPath = AppoobImagePath + @"Small\";
+
+        public static string AppoobBrowserCachePath = AppoobImagePath + @"BrowserCache\";
+
+        /// <summary>
+        /// Filled by MaterialMainWindow on load from the three folders below.
+        /// </summary>
+        public static List<string> LocalFiles = new List<string>();
+
+        /// <summary>
+        /// 常用素材: common materials left beside the FAnimation folders.
+        /// </summary>
+        public static string CommonSucaiPath = Path.GetFullPath(AppoobImagePath + "CommonSucai");
+
+        /// <summary>
+        /// The program's own image folder.
+        /// </summary>
+        public static string ApplocalImagePath = AppPath + "LocalImage";
+
+        /// <summary>
+        /// The player page of the user's image folder under KeDocuments.
+        /// </summary>
+        public static string ApImageLocalPath = Path.GetFullPath(ConfigFileAddress + @"ImageLocal\imageplayer.html");
+
+        public static string AppImageLocalDesc = "该素材来自于我的图片库";
 
 
         /// <summary>
