@@ -36,6 +36,5 @@ namespace Aliyun.OSS.Common.Authentication
     {
         internal string AccessKeyId;
         internal string AccessKeySecret;
-        internal string SecurityToken;
     }
 }

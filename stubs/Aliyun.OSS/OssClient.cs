@@ -32,7 +32,7 @@ namespace Aliyun.OSS
         public OssClient(Uri endpoint, string accessKeyId, string accessKeySecret, string securityToken, ClientConfiguration configuration)
         {
             this.endpoint = endpoint;
-            credentials = new DefaultCredentials { AccessKeyId = accessKeyId, AccessKeySecret = accessKeySecret, SecurityToken = securityToken };
+            credentials = new DefaultCredentials { AccessKeyId = accessKeyId, AccessKeySecret = accessKeySecret };
         }
 
         public PutObjectResult PutObject(string bucketName, string key, Stream content, ObjectMetadata metadata)

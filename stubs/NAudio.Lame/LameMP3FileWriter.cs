@@ -1,5 +1,5 @@
 // Stands in for NAudio.Lame's LameMP3FileWriter (NAudio.Lame package, whose native wrapper targets Windows):
-// a Stream taking 16-bit PCM or 32-bit float wave data and writing real MP3 through libmp3lame.so.0.
+// a Stream taking 16-bit PCM wave data and writing real MP3 through libmp3lame.so.0.
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -17,14 +17,12 @@ namespace NAudio.Lame
         [DllImport(Lib)] private static extern int lame_set_scale(IntPtr gfp, float scale);
         [DllImport(Lib)] private static extern int lame_init_params(IntPtr gfp);
         [DllImport(Lib)] private static extern int lame_encode_buffer(IntPtr gfp, short[] left, short[] right, int samples, byte[] mp3, int size);
-        [DllImport(Lib)] private static extern int lame_encode_buffer_ieee_float(IntPtr gfp, float[] left, float[] right, int samples, byte[] mp3, int size);
         [DllImport(Lib)] private static extern int lame_encode_flush(IntPtr gfp, byte[] mp3, int size);
         [DllImport(Lib)] private static extern UIntPtr lame_get_lametag_frame(IntPtr gfp, byte[] buffer, UIntPtr size);
         [DllImport(Lib)] private static extern int lame_close(IntPtr gfp);
 
         private readonly Stream output;
         private readonly WaveFormat format;
-        private readonly bool isFloat;
         private IntPtr gfp;
         private byte[] pending = new byte[0];
         private byte[] mp3 = new byte[8192];
@@ -42,9 +40,8 @@ namespace NAudio.Lame
 
         private LameMP3FileWriter(string outFileName, WaveFormat format, int bitRate, float scale)
         {
-            isFloat = format.Encoding == WaveFormatEncoding.IeeeFloat && format.BitsPerSample == 32;
-            if (!isFloat && !(format.Encoding == WaveFormatEncoding.Pcm && format.BitsPerSample == 16) || format.Channels < 1 || format.Channels > 2)
-                throw new ArgumentException("Only 16-bit PCM or 32-bit float, mono or stereo, is supported", nameof(format));
+            if (format.Encoding != WaveFormatEncoding.Pcm || format.BitsPerSample != 16 || format.Channels < 1 || format.Channels > 2)
+                throw new ArgumentException("Only 16-bit PCM, mono or stereo, is supported", nameof(format));
             this.format = format;
             gfp = lame_init();
             if (gfp == IntPtr.Zero)
@@ -86,28 +83,14 @@ namespace NAudio.Lame
             if (frames == 0)
                 return;
             EnsureRoom(frames * 5 / 4 + 7200);
-            int step = format.BitsPerSample / 8, right = format.Channels == 2 ? step : 0, n;
-            if (isFloat)
+            int right = format.Channels == 2 ? 2 : 0;
+            short[] l = new short[frames], r = new short[frames];
+            for (int i = 0; i < frames; i++)
             {
-                float[] l = new float[frames], r = new float[frames];
-                for (int i = 0; i < frames; i++)
-                {
-                    l[i] = BitConverter.ToSingle(data, i * format.BlockAlign);
-                    r[i] = BitConverter.ToSingle(data, i * format.BlockAlign + right);
-                }
-                n = lame_encode_buffer_ieee_float(gfp, l, r, frames, mp3, mp3.Length);
+                l[i] = BitConverter.ToInt16(data, i * format.BlockAlign);
+                r[i] = BitConverter.ToInt16(data, i * format.BlockAlign + right);
             }
-            else
-            {
-                short[] l = new short[frames], r = new short[frames];
-                for (int i = 0; i < frames; i++)
-                {
-                    l[i] = BitConverter.ToInt16(data, i * format.BlockAlign);
-                    r[i] = BitConverter.ToInt16(data, i * format.BlockAlign + right);
-                }
-                n = lame_encode_buffer(gfp, l, r, frames, mp3, mp3.Length);
-            }
-            Emit(n);
+            Emit(lame_encode_buffer(gfp, l, r, frames, mp3, mp3.Length));
         }
 
         private void EnsureRoom(int size)
