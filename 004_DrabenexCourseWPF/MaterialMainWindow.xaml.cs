@@ -12,7 +12,7 @@ using Newtonsoft.Json.Linq;
 namespace Drabenex.Course.WPF.CourseFAnimationLibrary
 {
     /// <summary>
-    /// The start window: frameless chrome, the category list (web categories from the server, one
+    /// The start window: the category list (web categories from the server, one
     /// local category per local image folder) and the web and local panes.
     /// </summary>
     public partial class MaterialMainWindow : Window
@@ -134,37 +134,6 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
             imageLocalControl.Visibility = Visibility.Visible;
             imageLocalControl.SetEmptySearchText();
             imageLocalControl.InitLocalListData("0", "30", CurrentLocalMeterialTypeItem.MeterialImageTypeInfo.Code, "");
-        }
-
-        /// <summary>
-        /// Drags the window; a double click maximizes or restores it.
-        /// </summary>
-        void Title_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            if (e.ClickCount == 2)
-            {
-                Max_MouseLeftButtonDown(null, null);
-            }
-            else
-            {
-                DragMove();
-            }
-        }
-
-        void Mini_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            WindowState = WindowState.Minimized;
-        }
-
-        void Max_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            WindowState = WindowState == WindowState.Maximized ? WindowState.Normal : WindowState.Maximized;
-            tbMax.Text = WindowState == WindowState.Maximized ? "❐" : "□";
-        }
-
-        void Close_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
-        {
-            Close();
         }
     }
 }
