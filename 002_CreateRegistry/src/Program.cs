@@ -39,7 +39,8 @@ namespace CreateRegistry
             // BaseDirectory ends with a backslash, so the paths land in the Professional folder
             // beside this exe.
             string pathBase = AppDomain.CurrentDomain.BaseDirectory + "Professional\\";
-            string pathCmd = pathBase + "Drabenex.Course.exe";
+            // Quoted, so an install folder whose path holds a space still starts Drabenex.Course.exe.
+            string pathCmd = "\"" + pathBase + "Drabenex.Course.exe\"";
             string pathIcon = pathBase + @"Resource\Professional\xk.ico";
             string drmClientKey = "绚星微课2.10";
             try
@@ -97,7 +98,7 @@ namespace CreateRegistry
             {
                 // 拼接程序路径
                 string pathBase = AppDomain.CurrentDomain.BaseDirectory + "Standard\\";
-                string pathCmd = pathBase + "Drabenex.Course.exe";
+                string pathCmd = "\"" + pathBase + "Drabenex.Course.exe\"";
                 string pathIcon = pathBase + @"Resource\Standard\dy.ico";
 
                 string drmClientKey = "WPFXKStandard";

@@ -49,13 +49,13 @@ namespace CreateRegistry.Tests
             string progId = Value(".xkct");
             Assert.False(string.IsNullOrEmpty(progId));
             Assert.Equal(dir + @"Professional\Resource\Professional\xk.ico", Value(progId + @"\DefaultIcon"));
-            Assert.Equal(dir + "Professional\\Drabenex.Course.exe \"%1\"", Value(progId + @"\Shell\Open\Command"));
+            Assert.Equal("\"" + dir + "Professional\\Drabenex.Course.exe\" \"%1\"", Value(progId + @"\Shell\Open\Command"));
 
-            string copy = Path.Combine(Scratch, "moved", "CreateRegistry.exe");
+            string copy = Path.Combine(Scratch, "Program Files", "CreateRegistry.exe");
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(Exe, copy);
             dir = Run(copy);
-            Assert.Equal(dir + "Professional\\Drabenex.Course.exe \"%1\"", Value(progId + @"\Shell\Open\Command"));
+            Assert.Equal("\"" + dir + "Professional\\Drabenex.Course.exe\" \"%1\"", Value(progId + @"\Shell\Open\Command"));
             Assert.Equal(progId, Value(".xkct"));
         }
     }
