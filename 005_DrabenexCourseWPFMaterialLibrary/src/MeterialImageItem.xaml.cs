@@ -63,8 +63,11 @@ namespace Drabenex.Course.WPF.MaterialLibrary
                 {
                     try
                     {
-                        WebClient webClient = AppUtil.CreateWebClient();
-                        byte[] pageData = webClient.DownloadData(this.SuoluetuUrl);
+                        byte[] pageData;
+                        using (WebClient webClient = AppUtil.CreateWebClient())
+                        {
+                            pageData = webClient.DownloadData(this.SuoluetuUrl);
+                        }
 
                         this.ibUrl.Dispatcher.BeginInvoke(new Action(() =>
                         {

@@ -122,7 +122,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
                 if (1 == pageControl.PageIndex)
                     return;
 
-                GotoPage(1);
+                GotoPage(0);
             }
             else if (v != pageControl.PageIndex - 1)
             {
