@@ -172,7 +172,9 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
         public static WebClient CreateWebClient()
         {
             WebClient httpClient = new WebClient();
-            httpClient.Proxy = CreateProxy();
+            // With no proxy host configured, the client keeps the system's default proxy.
+            WebProxy proxy = CreateProxy();
+            if (proxy != null) httpClient.Proxy = proxy;
 
             return httpClient;
         }
@@ -183,7 +185,7 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
         /// <returns></returns>
         private static WebProxy CreateProxy()
         {
-            // With no host, WebClient is given a null proxy and the default proxy is not replaced.
+            // With no host, null is returned and the default proxy is not replaced.
             if (string.IsNullOrEmpty(ProxyHost)) return null;
 
             string host = ProxyHost + ":" + ProxyPort;
