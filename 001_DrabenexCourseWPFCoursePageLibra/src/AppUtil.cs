@@ -131,13 +131,15 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
         public static WebClient CreateWebClient()
         {
             WebClient httpClient = new WebClient();
-            httpClient.Proxy = CreateProxy();
+            // With no proxy host configured, the client keeps the system's default proxy.
+            WebProxy proxy = CreateProxy();
+            if (proxy != null) httpClient.Proxy = proxy;
             return httpClient;
         }
 
         private static WebProxy CreateProxy()
         {
-            // With no host, WebClient is given a null proxy.
+            // With no host, null is returned and the default proxy is not replaced.
             if (string.IsNullOrEmpty(ProxyHost)) return null;
 
             WebProxy proxyObject = new WebProxy(ProxyHost + ":" + ProxyPort);
