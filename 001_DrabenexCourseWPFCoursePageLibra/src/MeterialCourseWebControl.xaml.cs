@@ -946,6 +946,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                         }
 
                         popup.IsOpen = false;
+                        this.isdownloading = false;
 
                         if (reh != null)
                         {
