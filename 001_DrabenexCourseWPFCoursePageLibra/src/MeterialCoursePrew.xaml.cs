@@ -156,8 +156,9 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             // Scale 30 makes a large bitmap that is then shown in the 120 by 120 image with
             // Stretch set to Uniform.
             qRCodeEncoder.QRCodeScale = 30;//比例因子，指定编码信息中的一个点由几个二维码的点组成；
-            // A fixed version caps how many bytes the link can hold at error correction level H.
-            qRCodeEncoder.QRCodeVersion = 5;//版本号，指定编码规则的编号，不同的编码规则对应不同的版本；
+            // Version 0 lets the encoder pick the smallest version that holds the link at error
+            // correction level H.
+            qRCodeEncoder.QRCodeVersion = 0;//版本号，指定编码规则的编号，不同的编码规则对应不同的版本；
             //枚举值，指出二维码的编码错误也别，即：向二维码中的某个点写入了错误的信息时的纠错处理方式；
             //提供了M、L、Q、H四种纠错处理方式
             qRCodeEncoder.QRCodeErrorCorrect = QRCodeEncoder.ERROR_CORRECTION.H;
