@@ -111,7 +111,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                         classCode = AppUtil.MaterialMainWindow.CurrentMeterialTypeItem.MeterialImageTypeInfo.Code;
 
                     }
-                    InitWebListData("0", "30", classCode, this.SearchText);
+                    InitWebListData("0", "30", classCode, this.SearchText, this.PicId);
                     this.isScroll = false;
                 }
 
