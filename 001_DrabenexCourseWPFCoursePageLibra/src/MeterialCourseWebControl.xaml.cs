@@ -221,14 +221,13 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
 
         private void GotoPage(int index = 0)
         {
-            // During a material-pack search, the requested index is ignored and the list restarts
-            // at page 0 filtered by pacId.
+            // During a material-pack search, the requested page is loaded filtered by pacId.
             if (IsSearchByPic)
             {
                 this.svWP.ScrollToTop();
                 this.pageNumberx = 0;
                 this.DisposeWebListData();
-                this.InitWebListData("0", "30", "", "", this.PicId);
+                this.InitWebListData(index.ToString(), "30", "", "", this.PicId);
             }
             else
             {
