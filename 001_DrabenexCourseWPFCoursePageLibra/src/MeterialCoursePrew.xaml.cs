@@ -172,6 +172,11 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             // image source.
             var hBitmap = img.GetHbitmap();
             imgQrCode.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+            // The image source holds its own copy, so the GDI bitmap is released here.
+            DeleteObject(hBitmap);
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
     }
 }
