@@ -172,8 +172,12 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             // image source.
             var hBitmap = img.GetHbitmap();
             imgQrCode.Source = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
-            // The image source holds its own copy, so the GDI bitmap is released here.
+            // The image source holds its own copy, so the GDI bitmap and the drawing objects are
+            // released here.
             DeleteObject(hBitmap);
+            g.Dispose();
+            bg.Dispose();
+            img.Dispose();
         }
 
         [System.Runtime.InteropServices.DllImport("gdi32.dll")]
