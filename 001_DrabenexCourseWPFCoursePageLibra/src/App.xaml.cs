@@ -37,10 +37,10 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                 // Argument 0 looks like "isShowOnLoadtrue". Once the prefix is removed, any text
                 // other than true or false throws FormatException.
                 AppUtil.IsShowOnLoad = Convert.ToBoolean(e.Args[0].Replace("isShowOnLoad", ""));
-                if (e.Args.Length > 1)
+                if (e.Args.Length > 2)
                 {
-                    // Once a second argument exists, Args[2] is also read, so three arguments are
-                    // required. Width and height must parse as integers.
+                    // Width and height are taken only when both are given, and must parse as
+                    // integers.
                     AppUtil.PageWidth = e.Args[1];
                     AppUtil.PageHeight = e.Args[2];
                     if (Convert.ToInt32(AppUtil.PageWidth)
