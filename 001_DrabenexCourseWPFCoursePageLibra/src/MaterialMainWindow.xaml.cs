@@ -347,8 +347,8 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                     // The offsets are computed from the maximized size, which centres a 1000x727
                     // window. For example, a 1920x1080 maximized size gives Left 460 and Top
                     // 176.5.
-                    double mainLeft = (Application.Current.MainWindow.Width - 1000) / 2;
-                    double mainTop = (Application.Current.MainWindow.Height - 727) / 2;
+                    double mainLeft = (Application.Current.MainWindow.ActualWidth - 1000) / 2;
+                    double mainTop = (Application.Current.MainWindow.ActualHeight - 727) / 2;
                     Application.Current.MainWindow.WindowState = System.Windows.WindowState.Normal;
                     Application.Current.MainWindow.Width = 1000;
                     Application.Current.MainWindow.Height = 727;
