@@ -97,8 +97,8 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                     return;
                 }
                 // The count is raised locally only after the server confirms with status 200. A
-                // readNum that is not numeric throws, and the empty catch swallows it before the
-                // preview opens.
+                // readNum that is not numeric throws, and the catch reports a server error before
+                // the preview opens.
                 MaterialInfo.readNum = (Convert.ToInt32(MaterialInfo.readNum) + 1).ToString();
                 InitUI();
                 // The library window stays hidden while the modal preview is open. Any re-showing
@@ -110,7 +110,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             }
             catch
             {
-
+                MessageBox.Show(AppUtil.ServerErrorMsg, "系统提示");
             }
         }
 
