@@ -520,7 +520,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             {
                 this.pageNumberx = Convert.ToInt32(pageNumber);
             }
-            urlStr = String.Format(urlStr, pageNumberx, pageSize, classType, searchText);
+            urlStr = String.Format(urlStr, pageNumberx, pageSize, classType, Uri.EscapeDataString(searchText ?? ""));
             if (!String.IsNullOrEmpty(picId))
             {
                 urlStr += "&pacId=" + picId;
