@@ -590,11 +590,12 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                                     AppendMeteriaCourseItems.Enqueue(courseItem);
                                 }
 
-                                // The first item of the whole list is selected after every load.
-                                // CurrentMeteriaCourseItem already holds an item after the first
-                                // page, so later appends only move the selection when it has
-                                // changed.
-                                this.MeteriaCourseItem_MouseLeftButtonDown(this.MeteriaCourseItemList[0], null);
+                                // The first item of the whole list is selected after a new list
+                                // loads; an append keeps the item already selected in the list.
+                                if (!this.MeteriaCourseItemList.Contains(this.CurrentMeteriaCourseItem))
+                                {
+                                    this.MeteriaCourseItem_MouseLeftButtonDown(this.MeteriaCourseItemList[0], null);
+                                }
 
                             }
                             else
