@@ -161,7 +161,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                 if (1 == pageControl.PageIndex)
                     return;
 
-                GotoPage(1);
+                GotoPage(0);
             }
             else
             {
