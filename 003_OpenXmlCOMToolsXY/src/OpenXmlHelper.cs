@@ -197,10 +197,12 @@ namespace OpenXmlCOMToolsXY
                                     // The whole image part is read into memory and Base64-encoded,
                                     // so the returned string grows by about 4/3 of the image size.
                                     // For example, a 300 KB picture gives roughly 400 KB of text.
-                                    Stream stream = part.GetStream();
-                                    byte[] fileBytes = new byte[stream.Length];
-                                    stream.Read(fileBytes, 0, fileBytes.Length);
-                                    returnInfomation += "," + Convert.ToBase64String(fileBytes);
+                                    using (Stream stream = part.GetStream())
+                                    using (MemoryStream memory = new MemoryStream())
+                                    {
+                                        stream.CopyTo(memory);
+                                        returnInfomation += "," + Convert.ToBase64String(memory.ToArray());
+                                    }
                                 }
                                 else
                                 {
@@ -707,10 +709,12 @@ namespace OpenXmlCOMToolsXY
                                     returnInfomation +=",1";
                                     string rString = blipFill.Blip.Embed.Value;
                                     var part = sli.GetPartById(rString);
-                                    Stream stream = part.GetStream();
-                                    byte[] fileBytes = new byte[stream.Length];
-                                    stream.Read(fileBytes, 0, fileBytes.Length);
-                                    returnInfomation += "," + Convert.ToBase64String(fileBytes);
+                                    using (Stream stream = part.GetStream())
+                                    using (MemoryStream memory = new MemoryStream())
+                                    {
+                                        stream.CopyTo(memory);
+                                        returnInfomation += "," + Convert.ToBase64String(memory.ToArray());
+                                    }
                                     returnInfomation += "," + part.ContentType;
                                 }
                                 else
@@ -2437,11 +2441,13 @@ namespace OpenXmlCOMToolsXY
                                     // The cast requires the relationship to point to an image
                                     // part. Other part types throw.
                                     ImagePart part = (ImagePart)slidePart.GetPartById(rString);
-                                    Stream stream = part.GetStream();
-                                    byte[] fileBytes = new byte[stream.Length];
-                                    stream.Read(fileBytes, 0, fileBytes.Length);
-                                    stream.Seek(0, SeekOrigin.Begin);
-                                    return fileBytes;
+                                    using (Stream stream = part.GetStream())
+                                    using (MemoryStream memory = new MemoryStream())
+                                    {
+                                        stream.CopyTo(memory);
+                                        stream.Seek(0, SeekOrigin.Begin);
+                                        return memory.ToArray();
+                                    }
                                 }
                             }
                         }
