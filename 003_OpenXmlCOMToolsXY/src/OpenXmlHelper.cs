@@ -1568,7 +1568,7 @@ namespace OpenXmlCOMToolsXY
                     }
                     else
                     {
-                        returnValue = "EDEDED";
+                        returnValue = "A5A5A5";
                     }
                     break;
                 case C.SchemeColorValues.Accent4:
