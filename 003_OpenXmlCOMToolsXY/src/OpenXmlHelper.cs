@@ -547,20 +547,20 @@ namespace OpenXmlCOMToolsXY
                                         hasFillProp = true;
                                         returnInfomation = "gradFill,lin,0.5,0,0.5,1,0.00:{0},1.00:{1}";
                                         // The second argument is passed as lumOff. In
-                                        // GetSchemeColorPPTX2010, values 1 to 4 are matched only
-                                        // by the Dark1 branch, so accent colours return their base
+                                        // GetSchemeColor, values 1 to 4 are the gradient stops of
+                                        // Dark1 and the accent slots; other slots return their base
                                         // value for both gradient stops. This line requires
                                         // fillRef to hold a schemeClr, since Val.Value is read
                                         // directly.
-                                        var color21 = GetSchemeColorPPTX2010(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 1);
-                                        var color22 = GetSchemeColorPPTX2010(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 2);
+                                        var color21 = GetSchemeColor(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 1);
+                                        var color22 = GetSchemeColor(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 2);
                                         returnInfomation = string.Format(returnInfomation, "FF" + color21, "FF" + color22);
                                         break;
                                     case "3":
                                         hasFillProp = true;
                                         returnInfomation = "gradFill,lin,0.5,0,0.5,1,0.00:{0},1.00:{1}";
-                                        var color31 = GetSchemeColorPPTX2010(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 3);
-                                        var color32 = GetSchemeColorPPTX2010(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 4);
+                                        var color31 = GetSchemeColor(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 3);
+                                        var color32 = GetSchemeColor(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 4);
                                         returnInfomation = string.Format(returnInfomation, "FF" + color31, "FF" + color32);
                                         break;
                                 }
@@ -1392,8 +1392,8 @@ namespace OpenXmlCOMToolsXY
                     }
                     break;
                 case C.SchemeColorValues.Dark1:
-                    // Dark1 is the only slot here that accepts the codes 1 to 4, the same codes
-                    // GetShapeFill passes for style gradients.
+                    // Dark1 is the only slot here that accepts the codes 1 to 4, the same rows
+                    // GetSchemeColor gives GetShapeFill for style gradients.
                     if (lumOff == 1)
                     {
                         returnValue = string.Format("{0:X2}{1:X2}{2:X2}", 235, 235, 235);
