@@ -193,8 +193,8 @@ namespace Prilano.Media
         private void SetMediaSourcePlay()
         {
             // Reopening the media carries the current position as a pending start. After a stop,
-            // that position equals Duration.
-            startTime = current;
+            // that position equals Duration, so playback starts again from 0.
+            startTime = current == Duration ? 0 : current;
             State = PlayState.Playing;
             mediaPlayer.Play(new Uri(Source));
         }
