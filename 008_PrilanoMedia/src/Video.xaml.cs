@@ -221,6 +221,7 @@ namespace Prilano.Media
             else
             {
                 Source = source;
+                current = 0;
                 SetMediaSourcePlay();
             }
         }
