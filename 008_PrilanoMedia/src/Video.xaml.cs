@@ -92,6 +92,7 @@ namespace Prilano.Media
                 else
                 {
                     startTime = value;
+                    current = value;
                 }
             }
         }
@@ -251,6 +252,12 @@ namespace Prilano.Media
         {
             if (State == PlayState.Stopped || mediaPlayer.Video == null)
             {
+                // The requested time becomes the pending start of the reopened media.
+                if (time != -1)
+                {
+                    current = time;
+                }
+
                 SetMediaSourcePlay();
             }
             else
