@@ -127,7 +127,8 @@ namespace Prilano.Media
             try
             {
                 Source = source;
-                // The previous reader is disposed before being replaced.
+                // Playback stops and the previous reader is disposed before being replaced.
+                waveOut.Stop();
                 mp3Stream?.Dispose();
                 mp3Stream = new Mp3FileReader(source);
                 waveOut.Init(mp3Stream);
@@ -137,6 +138,9 @@ namespace Prilano.Media
             }
             catch (Exception)
             {
+                // If the file cannot be opened or played, no reader is kept, so Play() returns false.
+                mp3Stream?.Dispose();
+                mp3Stream = null;
             }
         }
 
