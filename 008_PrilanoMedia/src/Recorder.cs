@@ -128,6 +128,10 @@ namespace Prilano.Media
             }
             catch (Exception)
             {
+                waveIn?.Dispose();
+                waveFileWriter?.Dispose();
+                waveIn = null;
+                waveFileWriter = null;
                 return false;
             }
 
