@@ -258,9 +258,18 @@ namespace EnhancedCOMToolsXY
                 DeleteConvertMp3(systemFile);
                 string inputMp3 = systemFile + "AmplifyMp3.mp3";//默认音量Mp3
                 string outputMp3 = systemFile + "AmplifyedMp3.mp3";//调整音量后Mp3
-                using (var reader = new WaveFileReader(inputMp3))
+                System.IO.File.Copy(formerlyFile, inputMp3, true);
+                using (var reader = new Mp3FileReader(inputMp3))
                 {
-                    using (var writer = new LameMP3FileWriter(outputMp3, reader.WaveFormat, 128))
+                    float peak = 0;//最大振幅
+                    float[] samples = new float[reader.WaveFormat.SampleRate * reader.WaveFormat.Channels];
+                    ISampleProvider provider = reader.ToSampleProvider();
+                    int count;
+                    while ((count = provider.Read(samples, 0, samples.Length)) > 0)
+                        for (int i = 0; i < count; i++) peak = Math.Max(peak, Math.Abs(samples[i]));
+                    reader.Position = 0;
+                    //放大到最大振幅为满幅
+                    using (var writer = new LameMP3FileWriter(outputMp3, reader.WaveFormat, new LameConfig { Scale = peak > 0 ? 1 / peak : 1 }))
                     {
                         reader.CopyTo(writer);
                     }
