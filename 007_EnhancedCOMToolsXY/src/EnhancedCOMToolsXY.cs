@@ -775,7 +775,7 @@ namespace EnhancedCOMToolsXY
 
 		public void GetReducedImage(int Width, int Height, string[] targetFilePath, string[] picfilepath, string commonDataPath)
 		{
-			string value = 130 + ("|")+ 100 + "†";
+			string value = Width + ("|")+ Height + "†";
 			string[] array = targetFilePath;
 			foreach (string temptarpath in array)
 			{

@@ -105,7 +105,7 @@ namespace EnhancedCOMToolsXY
             {
                 if (StartedEx != null)
                 {
-                    StartedEx.Kill();
+                    if (!StartedEx.HasExited) StartedEx.Kill();
                     ProcessStartInfo processStartInfo = new ProcessStartInfo(path, arguments);
                     processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                     Process p = Process.Start(processStartInfo);
