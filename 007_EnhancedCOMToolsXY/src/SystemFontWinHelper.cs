@@ -46,7 +46,7 @@ namespace EnhancedCOMToolsXY
         {
             var winFontDir = Environment.GetEnvironmentVariable("WINDIR") + "\\fonts";
 
-            FileInfo fileInfo = new FileInfo(winFontDir + "\\" + fontFileName);
+            FileInfo fileInfo = new FileInfo(Path.Combine(winFontDir, fontFileName));
             var fileSize = (fileInfo.Length / 1024.0 / 1024.0).ToString("0.00");
             if (fileSize.StartsWith("0.00"))
             {
