@@ -15,9 +15,11 @@ namespace EnhancedCOMToolsXY
             {
                 try
                 {
-                    var tcp = new TcpClient();
-                    tcp.Connect(ipHost, port);
-                    isOK = true;
+                    using (var tcp = new TcpClient())
+                    {
+                        tcp.Connect(ipHost, port);
+                        isOK = true;
+                    }
                 }
                 catch
                 {
