@@ -56,8 +56,11 @@ namespace EnhancedCOMToolsXY
                 });
 
                 //Get font exist
-                System.Xml.XmlReader reader = System.Xml.XmlReader.Create(System.IO.File.Open(fontFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read));
-                System.Xml.Linq.XDocument document = System.Xml.Linq.XDocument.Load(reader);
+                System.Xml.Linq.XDocument document;
+                using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(System.IO.File.Open(fontFilePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read), new System.Xml.XmlReaderSettings { CloseInput = true }))
+                {
+                    document = System.Xml.Linq.XDocument.Load(reader);
+                }
                 List<System.Xml.Linq.XElement> fontNodeLst = document.Element("FontInfo").Elements().ToList();
                 foreach (System.Xml.Linq.XElement node in fontNodeLst)
                 {
