@@ -44,7 +44,7 @@ namespace EnhancedCOMToolsXY
         {
             Microsoft.Win32.RegistryKey key;
             key = Microsoft.Win32.Registry.LocalMachine;
-            key = key.CreateSubKey(@"software\Microsoft\Internet Explorer");
+            key = key.OpenSubKey(@"software\Microsoft\Internet Explorer");
             var ss = (string)key.GetValue("Version");
             key.Close();
             return ss;
