@@ -551,6 +551,7 @@ namespace EnhancedCOMToolsXY
 				{
 					Process.Start(file);
 				}
+				return files.Length > 0;
 			}
 			return false;
 		}

@@ -89,7 +89,7 @@ namespace EnhancedCOMToolsXY
                         {
                             // Both names are the file name without its extension, so "arial.ttf"
                             // gives "arial;arial|".
-                            string fileName = fnName.Replace(".ttf", "").Replace(".TTF", "");
+                            string fileName = System.IO.Path.GetFileNameWithoutExtension(fnName);
                             fontStr += fileName + ";" + fileName + "|";
                         }
                     }

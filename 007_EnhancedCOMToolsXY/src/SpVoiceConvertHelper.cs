@@ -49,11 +49,13 @@ namespace EnhancedCOMToolsXY
             }
             try
             {
-                var speech = new Microsoft.Speech.Synthesis.SpeechSynthesizer();
-                ReadOnlyCollection<Microsoft.Speech.Synthesis.InstalledVoice> msVoices = speech.GetInstalledVoices();
-                foreach (var voice in msVoices)
+                using (var speech = new Microsoft.Speech.Synthesis.SpeechSynthesizer())
                 {
-                    resultText += voice.VoiceInfo.Name+"|";
+                    ReadOnlyCollection<Microsoft.Speech.Synthesis.InstalledVoice> msVoices = speech.GetInstalledVoices();
+                    foreach (var voice in msVoices)
+                    {
+                        resultText += voice.VoiceInfo.Name+"|";
+                    }
                 }
             }
             catch (Exception ex)
@@ -80,11 +82,13 @@ namespace EnhancedCOMToolsXY
             List<string> voiceList = new List<string>();
             try
             {
-                var speech = new Microsoft.Speech.Synthesis.SpeechSynthesizer();
-                ReadOnlyCollection<Microsoft.Speech.Synthesis.InstalledVoice> msVoices = speech.GetInstalledVoices();
-                foreach (var voice in msVoices)
+                using (var speech = new Microsoft.Speech.Synthesis.SpeechSynthesizer())
                 {
-                    voiceList.Add(voice.VoiceInfo.Name);
+                    ReadOnlyCollection<Microsoft.Speech.Synthesis.InstalledVoice> msVoices = speech.GetInstalledVoices();
+                    foreach (var voice in msVoices)
+                    {
+                        voiceList.Add(voice.VoiceInfo.Name);
+                    }
                 }
             }
             catch (Exception ex)
