@@ -319,7 +319,7 @@ namespace ZAliyunTool
         /// 保存内容文件
         /// </summary>
         /// <param name="content"></param>
-        void SaveContent(string content)
+        void SaveContent(string content, int retry = 0)
         {
             try
             {
@@ -333,8 +333,11 @@ namespace ZAliyunTool
             }
             catch (Exception)
             {
-                Application.DoEvents();
-                SaveContent(content);
+                if (retry < 3)
+                {
+                    Application.DoEvents();
+                    SaveContent(content, retry + 1);
+                }
             }
         }
 

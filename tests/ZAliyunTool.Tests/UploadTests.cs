@@ -146,6 +146,24 @@ namespace ZAliyunTool.Tests
         }
 
         [Fact]
+        public void EndsByItsOwnKillWhenTheResultFileCannotBeWritten()
+        {
+            Directory.CreateDirectory(Bucket);
+            Write("a.txt", 100);
+            Directory.CreateDirectory(Path.Combine(Bin, "ZAliyunToolInfo.txt"));
+            using (Process process = Start("id"))
+            {
+                if (!process.WaitForExit(120000))
+                {
+                    process.Kill();
+                }
+                // 137 is SIGKILL, the program's own Process.Kill; a crash ends with another code.
+                Assert.Equal(137, process.ExitCode);
+            }
+            Assert.Equal(new[] { "a.txt" }, Objects().Keys);
+        }
+
+        [Fact]
         public void UploadsWhenOnlyTheRetryConnects()
         {
             Write("a.txt", 100);
