@@ -745,7 +745,7 @@ namespace ZAliyunTool
 
         public void AsyncPutObject(UploadFileInfo fileInfo)
         {
-
+            Stream fileStream = null;
             try
             {
                 bool havaUploaded = false;
@@ -771,7 +771,7 @@ namespace ZAliyunTool
 
                 SaveLogToLocal("开始整个文件上传:" + CurrentFileInfo.FileInfo.Name);
                 CallBack("正在上传：" + fileInfo.PurenessServerFileName, 100);
-                var fileStream = System.IO.File.Open(fileInfo.FileInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                fileStream = System.IO.File.Open(fileInfo.FileInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 Aliyun.OSS.ObjectMetadata metadata = new ObjectMetadata();
                 metadata.ContentType = GetContentType(fileInfo.FileInfo.Extension);
                 metadata.CacheControl = GetCacheControl(fileInfo.FileInfo.Extension);
@@ -781,6 +781,14 @@ namespace ZAliyunTool
             catch (Exception ex)
             {
                 SaveLogToLocal(string.Format(@"上传失败") + ex.Message + "\r\n" + ex.StackTrace);
+                if (fileStream != null)
+                {
+                    fileStream.Close();
+                }
+                this.Invoke(new Action(() =>
+                {
+                    this.Close();
+                }));
             }
         }
 
