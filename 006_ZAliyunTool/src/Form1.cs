@@ -116,11 +116,12 @@ namespace ZAliyunTool
             }
             System.IO.Directory.CreateDirectory(data);
 
-            // Both the list and the paging marker must be reset before listing again; otherwise a
-            // second click would append to the old results or start listing from the previous
-            // run's last marker.
+            // The list, the paging marker and the retry count must be reset before listing again;
+            // otherwise a second click would append to the old results, start listing from the
+            // previous run's last marker or have no retries left.
             OssObjectSummaryListDownload.Clear();
             nextNextMarker = "";
+            InitServerFilescout = 0;
 
             ServerFilePath = textBox1.Text;
 
@@ -134,9 +135,9 @@ namespace ZAliyunTool
             foreach (OssObjectSummary o in OssObjectSummaryListDownload)
             {
                 OssObject Object = CurrentClient.GetObject(BucketName, o.Key);
-                // Removing the typed prefix turns "prefix/sub/a.txt" into "sub/a.txt", keeping the
-                // server's folder layout under the data folder.
-                string downLoadFile = Object.Key.Replace(ServerFilePath,"");
+                // Removing the leading typed prefix turns "prefix/sub/a.txt" into "sub/a.txt", keeping
+                // the server's folder layout under the data folder.
+                string downLoadFile = Object.Key.Substring(ServerFilePath.Length);
                 try
                 {
                     string localPath = System.IO.Path.GetFullPath(data + downLoadFile);
@@ -158,9 +159,14 @@ namespace ZAliyunTool
                         Object.Content.CopyTo(fs);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 { 
-
+                    MessageBox.Show(ex.Message);
+                    return;
+                }
+                finally
+                {
+                    Object.Content.Close();
                 }
 
             }
@@ -178,6 +184,7 @@ namespace ZAliyunTool
             process.Start();
             // Blocks until the converter exits, so "ok" appears only after conversion ends.
             process.WaitForExit();
+            process.Dispose();
 
             MessageBox.Show("ok"); 
            
@@ -237,8 +244,8 @@ namespace ZAliyunTool
                             if (InitServerFilescout < 3)
                             {
                                 // Other errors repeat the current page with the same marker. The
-                                // counter is never reset, so at most three retries are made across
-                                // the whole form lifetime, not per page or per click.
+                                // counter is reset on each click, so at most three retries are made
+                                // per click, not per page.
                                 InitServerFilescout++;
                                 InitServerFilesDownload(client);
                             }
