@@ -370,6 +370,7 @@ namespace ZAliyunTool
             catch (OssException ex)
             {
                 OssObjectSummaryList.Clear();
+                nextNextMarker = "";
                 if (ex.ErrorCode == "InvalidSecurityToken")
                 {
                     throw ex;
@@ -1113,6 +1114,10 @@ namespace ZAliyunTool
                                 ListNeedUploadFiles.RemoveAt(0);
                             }
                             backThreadCount--;
+                            if (backThreadCount < 0)
+                            {
+                                backThreadCount = 0;
+                            }
 
                             StartUploadFiles(CurrentClient);
                         }));
@@ -1225,21 +1230,23 @@ namespace ZAliyunTool
 
                     long start = (long)PartSize * item;
                     long size = Math.Min(PartSize, file.Length - start);
-                    var stream = file.Open(FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
-                    stream.Seek(start, SeekOrigin.Begin);
-                    string key = CurrentFileInfo.ServerFileName;
-                    var request = new Aliyun.OSS.UploadPartRequest(BucketName, key, CurrentFileInfo.UploadId);
-                    request.InputStream = stream;
-                    request.PartSize = size;
-                    request.PartNumber = item + 1;
-                    var result = CurrentClient.UploadPart(request);
-                    stream.Close();
+                    using (var stream = file.Open(FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    {
+                        stream.Seek(start, SeekOrigin.Begin);
+                        string key = CurrentFileInfo.ServerFileName;
+                        var request = new Aliyun.OSS.UploadPartRequest(BucketName, key, CurrentFileInfo.UploadId);
+                        request.InputStream = stream;
+                        request.PartSize = size;
+                        request.PartNumber = item + 1;
+                        var result = CurrentClient.UploadPart(request);
+                    }
 
                     SaveLogToLocal("切片上传完成:" + file.Name + "，块:" + item);
 
                 }
                 catch (Exception ex)
                 {
+                    SaveLogToLocal("切片上传失败:" + CurrentFileInfo.FileInfo.Name + "，块:" + item + " " + ex.Message + "\r\n" + ex.StackTrace);
                 }
             }
 

@@ -210,11 +210,19 @@ namespace ZAliyunTool
                         reader.Close();
                     }
                     // The file is deleted before the request, so each URL is sent at most once.
-                    // The request runs asynchronously and its result is never observed.
+                    // The request runs asynchronously; its response is closed unread.
                     File.Delete(path);
                     if (!string.IsNullOrEmpty(url))
                     {
                         System.Net.WebClient wc = new System.Net.WebClient();
+                        wc.OpenReadCompleted += (s, e) =>
+                        {
+                            if (e.Error == null && !e.Cancelled)
+                            {
+                                e.Result.Close();
+                            }
+                            wc.Dispose();
+                        };
                         wc.OpenReadAsync(new Uri(url));
                     }
                 }
