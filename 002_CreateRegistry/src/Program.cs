@@ -47,26 +47,26 @@ namespace CreateRegistry
             {
                 // If the ProgID or its command key is missing, OpenSubKey returns null and the
                 // chained call throws, so the catch block below writes the entries from scratch.
-                RegistryKey k = Registry.ClassesRoot.OpenSubKey(drmClientKey).OpenSubKey(@"Shell\Open\Command");
-                string dv = k.GetValue("").ToString();
+                RegistryKey commandKey = Registry.ClassesRoot.OpenSubKey(drmClientKey).OpenSubKey(@"Shell\Open\Command");
+                string storedCommand = commandKey.GetValue("").ToString();
                 // The stored command must match this exact text, quoted "%1" included, or the
                 // whole association is rebuilt, so a moved install gets repaired.
-                if (dv != pathCmd + " \"%1\"")
+                if (storedCommand != pathCmd + " \"%1\"")
                 {
                     // DeleteSubKeyTree throws when a key is absent, so a missing .xkct key also
                     // falls through to the catch block, which recreates everything.
                     ClearProfessionalKey();
                     RegistryKey key = Registry.ClassesRoot.CreateSubKey(xkctKey);
                     key.SetValue("", drmClientKey, RegistryValueKind.String);
-                    using (RegistryKey key1 = Registry.ClassesRoot.CreateSubKey(drmClientKey))
+                    using (RegistryKey progIdKey = Registry.ClassesRoot.CreateSubKey(drmClientKey))
                     {
-                        RegistryKey key2 = key1.CreateSubKey("DefaultIcon");
+                        RegistryKey iconKey = progIdKey.CreateSubKey("DefaultIcon");
 
-                        key2.SetValue("", pathIcon);
+                        iconKey.SetValue("", pathIcon);
 
                         // "%1" is quoted so file paths containing spaces reach the program as one
                         // argument.
-                        key1.CreateSubKey(@"Shell\Open\Command").SetValue("", pathCmd + " \"%1\"", RegistryValueKind.ExpandString);
+                        progIdKey.CreateSubKey(@"Shell\Open\Command").SetValue("", pathCmd + " \"%1\"", RegistryValueKind.ExpandString);
                         SHChangeNotify(0x08000000, 0, IntPtr.Zero, IntPtr.Zero);
                     }
                 }
@@ -77,13 +77,13 @@ namespace CreateRegistry
                 // checking what was there.
                 RegistryKey key = Registry.ClassesRoot.CreateSubKey(xkctKey);
                 key.SetValue("", drmClientKey, RegistryValueKind.String);
-                using (RegistryKey key1 = Registry.ClassesRoot.CreateSubKey(drmClientKey))
+                using (RegistryKey progIdKey = Registry.ClassesRoot.CreateSubKey(drmClientKey))
                 {
-                    RegistryKey key2 = key1.CreateSubKey("DefaultIcon");
+                    RegistryKey iconKey = progIdKey.CreateSubKey("DefaultIcon");
 
-                    key2.SetValue("", pathIcon);
+                    iconKey.SetValue("", pathIcon);
 
-                    key1.CreateSubKey(@"Shell\Open\Command").SetValue("", pathCmd + " \"%1\"", RegistryValueKind.ExpandString);
+                    progIdKey.CreateSubKey(@"Shell\Open\Command").SetValue("", pathCmd + " \"%1\"", RegistryValueKind.ExpandString);
                     SHChangeNotify(0x08000000, 0, IntPtr.Zero, IntPtr.Zero);
                 }
             }
@@ -106,13 +106,13 @@ namespace CreateRegistry
                 RegistryKey key = Registry.ClassesRoot.CreateSubKey(osmtxKey);
                 key.SetValue("", drmClientKey, RegistryValueKind.String);
 
-                using (RegistryKey key1 = Registry.ClassesRoot.CreateSubKey(drmClientKey))
+                using (RegistryKey progIdKey = Registry.ClassesRoot.CreateSubKey(drmClientKey))
                 {
-                    RegistryKey key2 = key1.CreateSubKey("DefaultIcon");
+                    RegistryKey iconKey = progIdKey.CreateSubKey("DefaultIcon");
 
-                    key2.SetValue("", pathIcon);
+                    iconKey.SetValue("", pathIcon);
 
-                    key1.CreateSubKey(@"Shell\Open\Command").SetValue("", pathCmd + " \"%1\"", RegistryValueKind.ExpandString);
+                    progIdKey.CreateSubKey(@"Shell\Open\Command").SetValue("", pathCmd + " \"%1\"", RegistryValueKind.ExpandString);
                     SHChangeNotify(0x08000000, 0, IntPtr.Zero, IntPtr.Zero);
                 }
             }
