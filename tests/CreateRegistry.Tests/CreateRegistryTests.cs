@@ -16,7 +16,7 @@ namespace CreateRegistry.Tests
             get
             {
                 string config = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory).Parent.Name;
-                return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "002_CreateRegistry", "bin", config, "net48", "CreateRegistry.exe"));
+                return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", "..", "..", "..", "..", "CreateRegistry", "bin", config, "net48", "CreateRegistry.exe"));
             }
         }
 
