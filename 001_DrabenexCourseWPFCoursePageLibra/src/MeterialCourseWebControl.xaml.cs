@@ -148,7 +148,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             // down gives a negative Delta, which moves forward. PageIndex is treated as 1-based
             // here. For example, with PageIndex 3, one notch down gives 3 - 1 - (-1) = 3, which is
             // the 0-based index of page 4.
-            int newPageIndex = pageControl.PageIndex - 1 - e.Delta / 120;
+            int newPageIndex = pageControl.PageIndex - 1 - e.Delta / Mouse.MouseWheelDeltaForOneLine;
             if (newPageIndex >= pageControl.PageCount)
             {
                 if (pageControl.PageCount == pageControl.PageIndex)
@@ -539,16 +539,15 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
              * 两个参数,第一个参数是返回结果,第二个参数是操作结果.
              * 操作结果有是否取消、操作异常的消息、Context一些的操作状态
              * */
-            wc.OpenReadCompleted += (_, __) =>
+            wc.OpenReadCompleted += (sender, args) =>
             {
-                String strResult = string.Empty;
                 //操作完成后无异常
-                if (__.Error == null)
+                if (args.Error == null)
                 {
                     JObject json = null;
                     try
                     {
-                        using (StreamReader streamReader = new StreamReader(__.Result))
+                        using (StreamReader streamReader = new StreamReader(args.Result))
                         {
                             String result = streamReader.ReadToEnd();
                             json = (JObject)JsonConvert.DeserializeObject(result);
@@ -572,10 +571,10 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                             {
                                 this.tipImage.Visibility = System.Windows.Visibility.Collapsed;
                                 //绑定数据
-                                foreach (JToken mii in json["data"]["result"]["content"].ToList<JToken>())
+                                foreach (JToken token in json["data"]["result"]["content"].ToList<JToken>())
                                 {
                                     //创建materialInfo
-                                    MeterialCourseInfo mi = this.ConvertToMaterialInfo(mii);
+                                    MeterialCourseInfo mi = this.ConvertToMaterialInfo(token);
                                     //创建物理图形界面
                                     MeteriaCourseItem courseItem = new MeteriaCourseItem();
                                     courseItem.MouseEnter += new MouseEventHandler(MeteriaCourseItem_MouseEnter);
@@ -638,7 +637,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
         {
             // The context is captured on the thread that calls DoSetUrl. Timer.Elapsed runs on a
             // pool thread, so thumbnail work is posted back through this context.
-            System.Threading.SynchronizationContext SyncModel = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext syncContext = System.Threading.SynchronizationContext.Current;
             if (InvokeTimer == null)
             {
                 InvokeTimer = new System.Timers.Timer();
@@ -648,7 +647,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                 InvokeTimer.Interval = 40;
                 InvokeTimer.Elapsed += (s, e) =>
                 {
-                    SyncModel.Post(new SendOrPostCallback((_syncState) =>
+                    syncContext.Post(new SendOrPostCallback((state) =>
                     {
 
                         //停止再新增消息
@@ -864,9 +863,9 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                     // These calls are synchronous and run on the UI thread, which stays blocked
                     // until the server answers. A status other than 200 stops the download before
                     // the entity file is fetched.
-                    String msguseJson = wct.DownloadString("http://" + AppUtil.AppRemoteServe + "/template/addUsedNum?ids=" + DownloadMeteriaCourseItem.MaterialInfo.Id);
-                    JObject json1 = (JObject)JsonConvert.DeserializeObject(msguseJson);
-                    if (json1["status"].ToString() != "200")
+                    String usedNumResponse = wct.DownloadString("http://" + AppUtil.AppRemoteServe + "/template/addUsedNum?ids=" + DownloadMeteriaCourseItem.MaterialInfo.Id);
+                    JObject usedNumJson = (JObject)JsonConvert.DeserializeObject(usedNumResponse);
+                    if (usedNumJson["status"].ToString() != "200")
                     {
                         MessageBox.Show(AppUtil.ServerErrorMsg, "系统提示");
                         isdownloading = false;
@@ -886,14 +885,14 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                 popup.VerticalOffset = Application.Current.MainWindow.Top;
                 popup.AllowsTransparency = true;
 
-                BusyIndicator BusyIndicator2 = new BusyIndicator();
+                BusyIndicator busyIndicator = new BusyIndicator();
 
-                popup.Child = BusyIndicator2;
+                popup.Child = busyIndicator;
                 //大图要做到异步
                 WebClient webClientASync = AppUtil.CreateWebClient();
                 webClientASync.DownloadProgressChanged += (sender, args) =>
                 {
-                    BusyIndicator2.SetProgressPercentage(args.ProgressPercentage);
+                    busyIndicator.SetProgressPercentage(args.ProgressPercentage);
                 };
                 webClientASync.DownloadFileCompleted += (sender, args) =>
                 {
@@ -961,8 +960,8 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                 // back on the thread that started it.
                 webClientASync.DownloadFileAsync(new Uri(DownloadMeteriaCourseItem.MaterialInfo.EntityUrl), localEntityPath);
 
-                BusyIndicator2.SetProgressTitle("正在下载：" + DownloadMeteriaCourseItem.MaterialInfo.Name);
-                BusyIndicator2.SetProgressPercentage(0);
+                busyIndicator.SetProgressTitle("正在下载：" + DownloadMeteriaCourseItem.MaterialInfo.Name);
+                busyIndicator.SetProgressPercentage(0);
                 popup.IsOpen = true;
 
             }
@@ -1010,8 +1009,8 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
 
         private void HideMe(String temppath)
         {
-            DispatcherTimer DTimer = new DispatcherTimer();
-            DTimer.Tick += new EventHandler((object xx, EventArgs xxx) =>
+            DispatcherTimer timer = new DispatcherTimer();
+            timer.Tick += new EventHandler((object timerSender, EventArgs timerArgs) =>
             {
                 // Once the receiving program deletes the temp file, this process kills itself.
                 // Nothing else in this control ends the wait.
@@ -1022,8 +1021,8 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             });
             // new TimeSpan(300) is 300 ticks, which is 30 microseconds, so the check runs about as
             // often as the dispatcher allows.
-            DTimer.Interval = new TimeSpan(300);
-            DTimer.Start();
+            timer.Interval = new TimeSpan(300);
+            timer.Start();
         }
 
 
