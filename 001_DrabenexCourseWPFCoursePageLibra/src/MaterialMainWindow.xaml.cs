@@ -65,10 +65,10 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
 
         private void tbChooseLocalImage_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            OpenFileDialog o = new OpenFileDialog() { Multiselect = false };
-            o.Filter = "模板(*.ostp;*.xktp)|*.ostp;*.xktp";
+            OpenFileDialog dialog = new OpenFileDialog() { Multiselect = false };
+            dialog.Filter = "模板(*.ostp;*.xktp)|*.ostp;*.xktp";
             // Nothing is written or hidden when the dialog is cancelled.
-            if (o.ShowDialog() == true)
+            if (dialog.ShowDialog() == true)
             {
                     //创建临时文件通知常规库展示出来
                 if (!Directory.Exists(AppUtil.AppoobCourseTempPath))
@@ -82,7 +82,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                 {
                     // The content is the literal prefix "LocalCourse|" followed by the full path
                     // of the chosen file. Whatever reads the file has to split on the first '|'.
-                    sw.Write("LocalCourse|" + o.FileName);
+                    sw.Write("LocalCourse|" + dialog.FileName);
                 }
 
                 // The window hides instead of exiting, so that HideMe can keep polling until the
@@ -99,7 +99,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             // for the check to fire. It is never stopped, and the process ends only once the file
             // is gone.
             DispatcherTimer timer = new DispatcherTimer();
-            timer.Tick += new EventHandler((xx, xxx) =>
+            timer.Tick += new EventHandler((timerSender, timerArgs) =>
             {
                 if (!File.Exists(temppath))
                 {
@@ -174,21 +174,21 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             // that is already selected.
             AppUtil.MeterialCourseWebControl.IsSearchByPic = false;
             AppUtil.MeterialCourseWebControl.PicId = "";
-            MeterialTypeItem reportTypeItem = sender as MeterialTypeItem;
-            // sender is expected to be a MeterialTypeItem. If it were not, reportTypeItem would be
+            MeterialTypeItem typeItem = sender as MeterialTypeItem;
+            // sender is expected to be a MeterialTypeItem. If it were not, typeItem would be
             // null, and the dereference further down would throw.
-            if (CurrentMeterialTypeItem==reportTypeItem) return;
+            if (CurrentMeterialTypeItem==typeItem) return;
 
             if (CurrentMeterialTypeItem != null)
             {
                 CurrentMeterialTypeItem.SetUnselected();
                 CurrentMeterialTypeItem.IsSelected = false;
             }
-            if (!reportTypeItem.IsSelected)
+            if (!typeItem.IsSelected)
             {
-                reportTypeItem.SetSelected();
-                reportTypeItem.IsSelected = true;      //选中该类型
-                CurrentMeterialTypeItem = reportTypeItem;
+                typeItem.SetSelected();
+                typeItem.IsSelected = true;      //选中该类型
+                CurrentMeterialTypeItem = typeItem;
                 //置空搜索框文字
                 AppUtil.MeterialCourseWebControl.SetEmptySearchText();
                 // Switching category always reloads from page 0 with 60 items and an empty search,
@@ -199,14 +199,14 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
 
         void meterialTypeItem_MouseLeave(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            MeterialTypeItem reportTypeItem = sender as MeterialTypeItem;
-            reportTypeItem.SetMouseLeave();
+            MeterialTypeItem typeItem = sender as MeterialTypeItem;
+            typeItem.SetMouseLeave();
         }
 
         void meterialTypeItem_MouseEnter(object sender, System.Windows.Input.MouseEventArgs e)
         {
-            MeterialTypeItem reportTypeItem = sender as MeterialTypeItem;
-            reportTypeItem.SetMouseEnter();
+            MeterialTypeItem typeItem = sender as MeterialTypeItem;
+            typeItem.SetMouseEnter();
         }
 
         private void MainWindow_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -242,24 +242,23 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
         {
             // Only entries whose module is "3" become visible category items; entries for "1", "2"
             // and anything else are skipped.
-            string StrUrl = "http://" + AppUtil.AppRemoteServe + "/typeAndOrg/infoList?type=typeMate";
+            string url = "http://" + AppUtil.AppRemoteServe + "/typeAndOrg/infoList?type=typeMate";
             WebClient client = AppUtil.CreateWebClient();
             // The callback runs on the thread that started the request, here the UI thread, so
             // spMoban can be changed directly.
-            client.OpenReadCompleted += new OpenReadCompletedEventHandler((_, __) =>
+            client.OpenReadCompleted += new OpenReadCompletedEventHandler((sender, args) =>
             {
-                string strErrorMsg = string.Empty;
-                if (__.Error == null)
+                if (args.Error == null)
                 {
                     JObject jsonObj = null;
                     try
                     {
-                        using (StreamReader allText = new StreamReader(__.Result))
+                        using (StreamReader reader = new StreamReader(args.Result))
                         {
-                            string ds = allText.ReadToEnd();
+                            string body = reader.ReadToEnd();
                             // A body that is not a JSON object makes this cast throw, which the
                             // catch below turns into the generic server error message.
-                            jsonObj = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(ds);
+                            jsonObj = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(body);
                         }
                         if (jsonObj["status"].ToString() == "200")
                         {
@@ -309,7 +308,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                     return;
                 }
             });
-            client.OpenReadAsync(new Uri(StrUrl));
+            client.OpenReadAsync(new Uri(url));
         }
 
         /// <summary>
