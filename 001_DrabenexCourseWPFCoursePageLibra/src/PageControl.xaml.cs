@@ -53,16 +53,16 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
         {
             // Content holds the page number as text. The "..." buttons are disabled, so clicks on
             // them never reach this handler.
-            int _newPageIndex = Convert.ToInt32((sender as ToggleButton).Content);
+            int newPageIndex = Convert.ToInt32((sender as ToggleButton).Content);
 
             // A ToggleButton unchecks itself on click, so clicking the current page re-checks it
             // and raises no event.
-            if (_newPageIndex == PageIndex)
+            if (newPageIndex == PageIndex)
             {
                 (sender as ToggleButton).IsChecked = true;
             }
             else
-                GoToPage(_newPageIndex);
+                GoToPage(newPageIndex);
         }
 
         /// <summary>
@@ -108,12 +108,12 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                     }
                     for (int i = 1; i <= maxIndex; i++)
                     {
-                        (sp.Children.Cast<ToggleButton>().ToArray()[i - 1] as ToggleButton).Content = i.ToString();
-                        (sp.Children.Cast<ToggleButton>().ToArray()[i - 1] as ToggleButton).IsEnabled = true;
-                        (sp.Children.Cast<ToggleButton>().ToArray()[i - 1] as ToggleButton).Visibility = Visibility.Visible;
+                        sp.Children.Cast<ToggleButton>().ToArray()[i - 1].Content = i.ToString();
+                        sp.Children.Cast<ToggleButton>().ToArray()[i - 1].IsEnabled = true;
+                        sp.Children.Cast<ToggleButton>().ToArray()[i - 1].Visibility = Visibility.Visible;
                         if (i == currentPageIndex)
                         {
-                            (sp.Children.Cast<ToggleButton>().ToArray()[i - 1] as ToggleButton).IsChecked = true;
+                            sp.Children.Cast<ToggleButton>().ToArray()[i - 1].IsChecked = true;
                         }
                     }
                 }
@@ -125,12 +125,12 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                     {
                         for (int i = 1; i <= 9; i++)
                         {
-                            (sp.Children.Cast<ToggleButton>().ToArray()[i - 1] as ToggleButton).Content = i.ToString();
-                            (sp.Children.Cast<ToggleButton>().ToArray()[i - 1] as ToggleButton).IsEnabled = true;
-                            (sp.Children.Cast<ToggleButton>().ToArray()[i - 1] as ToggleButton).Visibility = Visibility.Visible;
+                            sp.Children.Cast<ToggleButton>().ToArray()[i - 1].Content = i.ToString();
+                            sp.Children.Cast<ToggleButton>().ToArray()[i - 1].IsEnabled = true;
+                            sp.Children.Cast<ToggleButton>().ToArray()[i - 1].Visibility = Visibility.Visible;
                             if (i == currentPageIndex)
                             {
-                                (sp.Children.Cast<ToggleButton>().ToArray()[i - 1] as ToggleButton).IsChecked = true;
+                                sp.Children.Cast<ToggleButton>().ToArray()[i - 1].IsChecked = true;
                             }
                         }
                         tg10.IsEnabled = false;
@@ -149,12 +149,12 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                             tg2.Visibility = Visibility.Visible;
                             for (int i = 2; i <= 9; i++)
                             {
-                                (sp.Children.Cast<ToggleButton>().ToArray()[i] as ToggleButton).Content = (maxIndex + i - 9).ToString();
-                                (sp.Children.Cast<ToggleButton>().ToArray()[i] as ToggleButton).IsEnabled = true;
-                                (sp.Children.Cast<ToggleButton>().ToArray()[i] as ToggleButton).Visibility = Visibility.Visible;
+                                sp.Children.Cast<ToggleButton>().ToArray()[i].Content = (maxIndex + i - 9).ToString();
+                                sp.Children.Cast<ToggleButton>().ToArray()[i].IsEnabled = true;
+                                sp.Children.Cast<ToggleButton>().ToArray()[i].Visibility = Visibility.Visible;
                                 if (maxIndex + i - 9 == currentPageIndex)
                                 {
-                                    (sp.Children.Cast<ToggleButton>().ToArray()[i] as ToggleButton).IsChecked = true;
+                                    sp.Children.Cast<ToggleButton>().ToArray()[i].IsChecked = true;
                                 }
                             }
                         }
@@ -173,12 +173,12 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
 
                             for (int i = 2; i <= 8; i++)
                             {
-                                (sp.Children.Cast<ToggleButton>().ToArray()[i] as ToggleButton).Content = (currentPageIndex - 4 + i).ToString();
-                                (sp.Children.Cast<ToggleButton>().ToArray()[i] as ToggleButton).IsEnabled = true;
-                                (sp.Children.Cast<ToggleButton>().ToArray()[i] as ToggleButton).Visibility = Visibility.Visible;
+                                sp.Children.Cast<ToggleButton>().ToArray()[i].Content = (currentPageIndex - 4 + i).ToString();
+                                sp.Children.Cast<ToggleButton>().ToArray()[i].IsEnabled = true;
+                                sp.Children.Cast<ToggleButton>().ToArray()[i].Visibility = Visibility.Visible;
                                 if ((currentPageIndex - 4 + i) == currentPageIndex)
                                 {
-                                    (sp.Children.Cast<ToggleButton>().ToArray()[i] as ToggleButton).IsChecked = true;
+                                    sp.Children.Cast<ToggleButton>().ToArray()[i].IsChecked = true;
                                 }
                             }
                         }
