@@ -49,18 +49,18 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
         /// </summary>
         private static void ChangeSkin(string key)
         {
-            string keyUrl = "";
+            string skinPath = "";
             switch (key)
             {
                 case "orange":
-                    keyUrl = ConfigAppPath + "Skin\\orange.ini";
+                    skinPath = ConfigAppPath + "Skin\\orange.ini";
                     break;
                 default:
-                    keyUrl = ConfigAppPath + "Skin\\default.ini";
+                    skinPath = ConfigAppPath + "Skin\\default.ini";
                     break;
             }
-            if (!File.Exists(keyUrl)) return;
-            IniReader skin = new IniReader(keyUrl);
+            if (!File.Exists(skinPath)) return;
+            IniReader skin = new IniReader(skinPath);
             Application.Current.Resources["DefaultColor1"] = new SolidColorBrush(ToColor(skin.IniReadValue("Button", "DefaultColor1")));
             Application.Current.Resources["DefaultColor2"] = new SolidColorBrush(ToColor(skin.IniReadValue("Button", "DefaultColor2")));
             Application.Current.Resources["FrameColor"] = new SolidColorBrush(ToColor(skin.IniReadValue("MainForm", "FrameColor")));

@@ -86,10 +86,10 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             try
             {
                 WebClient client = AppUtil.CreateWebClient();
-                string StrUrl = "http://" + AppUtil.AppRemoteServe + "/template/addReadNum?ids=" + MaterialInfo.Id;
+                string url = "http://" + AppUtil.AppRemoteServe + "/template/addReadNum?ids=" + MaterialInfo.Id;
                 // DownloadString is synchronous on the UI thread, so the window stays unresponsive
                 // until the server answers.
-                string responseData = client.DownloadString(StrUrl);
+                string responseData = client.DownloadString(url);
                 JObject jsonObj = (JObject)Newtonsoft.Json.JsonConvert.DeserializeObject(responseData);
                 if (jsonObj["status"].ToString() != "200")
                 {
@@ -148,10 +148,10 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
                 {
                     WebClient client = AppUtil.CreateWebClient();
 
-                    Byte[] pageData = client.DownloadData(SuoluetuUrl);      //缩略图URL
+                    Byte[] imageData = client.DownloadData(SuoluetuUrl);      //缩略图URL
                     ibUrl.Dispatcher.BeginInvoke((Action)(() =>
                     {
-                        ibUrl.ImageSource = ByteArrayToBitmapImage(pageData);
+                        ibUrl.ImageSource = ByteArrayToBitmapImage(imageData);
                     }));
                 });
                 task.Start();
