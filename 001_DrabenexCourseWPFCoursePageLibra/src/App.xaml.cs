@@ -20,8 +20,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
 
         private void App_DispatcherUnhandledException(object sender, System.Windows.Threading.DispatcherUnhandledExceptionEventArgs e)
         {
-            Process pc = Process.GetCurrentProcess();
-            pc.Kill();
+            Process.GetCurrentProcess().Kill();
         }
         protected override void OnStartup(StartupEventArgs e)
         {

@@ -163,8 +163,7 @@ namespace Drabenex.Course.WPF.CoursePageLibrary
             //提供了M、L、Q、H四种纠错处理方式
             qRCodeEncoder.QRCodeErrorCorrect = QRCodeEncoder.ERROR_CORRECTION.H;
             qRCodeEncoder.QRCodeBackgroundColor = System.Drawing.Color.Transparent;//背景色
-            System.Drawing.Bitmap img = null;
-            img = qRCodeEncoder.Encode(MeteriaCourseItem.MaterialInfo.TmplShutUrl);
+            System.Drawing.Bitmap img = qRCodeEncoder.Encode(MeteriaCourseItem.MaterialInfo.TmplShutUrl);
             System.Drawing.Image bg = new System.Drawing.Bitmap(120, 120, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bg);
             g.DrawImage(img, 0, 0, 120,120);
