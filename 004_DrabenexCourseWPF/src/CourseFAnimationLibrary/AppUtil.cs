@@ -34,24 +34,24 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
         /// </summary>
         public static void ChangeSkin(string key)
         {
-            string keyUrl = "";
+            string skinPath = "";
             switch (key)
             {
                 case "orange":
-                    keyUrl = ConfigAppPath + "\\Skin\\orange.ini";
+                    skinPath = ConfigAppPath + "\\Skin\\orange.ini";
                     break;
                 default:
-                    keyUrl = ConfigAppPath + "\\Skin\\default.ini";
+                    skinPath = ConfigAppPath + "\\Skin\\default.ini";
                     break;
             }
-            if (!File.Exists(keyUrl)) return;
-            IniReader skin = new IniReader(keyUrl);
+            if (!File.Exists(skinPath)) return;
+            IniReader skin = new IniReader(skinPath);
             // Every value read below goes through ToColor, so an empty or non-hex entry throws
             // instead of being skipped.
-            String str = skin.IniReadValue("Button", "DefaultColor1");
-            Application.Current.Resources["DefaultColor1"] = new SolidColorBrush(ToColor(str));
-            String str1 = skin.IniReadValue("Button", "DefaultColor2");
-            Application.Current.Resources["DefaultColor2"] = new SolidColorBrush(ToColor(str1));
+            String buttonDefaultColor1 = skin.IniReadValue("Button", "DefaultColor1");
+            Application.Current.Resources["DefaultColor1"] = new SolidColorBrush(ToColor(buttonDefaultColor1));
+            String buttonDefaultColor2 = skin.IniReadValue("Button", "DefaultColor2");
+            Application.Current.Resources["DefaultColor2"] = new SolidColorBrush(ToColor(buttonDefaultColor2));
 
 
             String MainFormFrameColor = skin.IniReadValue("MainForm", "FrameColor");
@@ -258,8 +258,8 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
                 if (_AppParentPath == null)
                 {
                     var di = new DirectoryInfo(AppPath);
-                    var Path = di.Parent.Parent.FullName;
-                    _AppParentPath = Path + "\\";
+                    var parentPath = di.Parent.Parent.FullName;
+                    _AppParentPath = parentPath + "\\";
                 }
                 return _AppParentPath;
             }
@@ -303,15 +303,15 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
                 {
                     File.Delete(GuidDicPath);
                 }
-                string[] keyArr = new string[AppGuidDic.Count];
+                string[] lines = new string[AppGuidDic.Count];
                 var keys = AppGuidDic.Keys.ToList();
 
                 for (int i = 0; i < keys.Count; i++)
                 {
-                    keyArr[i] = keys[i] + "|" + AppGuidDic[keys[i]];
+                    lines[i] = keys[i] + "|" + AppGuidDic[keys[i]];
                 }
 
-                File.WriteAllLines(GuidDicPath, keyArr);
+                File.WriteAllLines(GuidDicPath, lines);
             }
         }
 
@@ -324,11 +324,11 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
             var GuidDicPath = AppoobImagePath + "GuidDic.info";
             if (!File.Exists(GuidDicPath)) return;
 
-            var keys = File.ReadAllLines(GuidDicPath);
-            foreach (var k in keys)
+            var lines = File.ReadAllLines(GuidDicPath);
+            foreach (var line in lines)
             {
-                var kStr = k.Split('|');
-                AppGuidDic.Add(kStr[0], kStr[1]);
+                var parts = line.Split('|');
+                AppGuidDic.Add(parts[0], parts[1]);
             }
         }
 
@@ -344,8 +344,8 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
         {
             get
             {
-                IniReader App = new IniReader(AppUtil.ConfigFileAddress + @"app.ini");
-                _Owner = App.IniReadValue("cms", "owner");
+                IniReader appIni = new IniReader(AppUtil.ConfigFileAddress + @"app.ini");
+                _Owner = appIni.IniReadValue("cms", "owner");
                 return _Owner;
             }
         }

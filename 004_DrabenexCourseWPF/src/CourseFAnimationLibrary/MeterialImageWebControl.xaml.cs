@@ -68,18 +68,18 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
             }
             WebClient wc = AppUtil.CreateWebClient();
             wc.Encoding = Encoding.UTF8;
-            wc.DownloadStringCompleted += (_, __) =>
+            wc.DownloadStringCompleted += (sender, args) =>
             {
                 try
                 {
-                    JObject json = JObject.Parse(__.Result);
+                    JObject json = JObject.Parse(args.Result);
                     if ((string)json["status"] != "200") throw new WebException();
                     JToken result = json["data"]["result"];
                     this.tbSearchCount.Text = (string)result["totalElements"];
                     this.pageControl.SetPageButtonState((int)result["number"], (int)result["totalPages"]);
-                    foreach (JToken mii in result["content"])
+                    foreach (JToken entry in result["content"])
                     {
-                        MeterialImageItem item = new MeterialImageItem { MaterialInfo = ConvertToMaterialInfo(mii) };
+                        MeterialImageItem item = new MeterialImageItem { MaterialInfo = ConvertToMaterialInfo(entry) };
                         item.MouseEnter += (s, e) => item.SetMouseEnter();
                         item.MouseLeave += (s, e) => item.SetMouseLeave();
                         item.SetUrl(item.MaterialInfo.SuoluetuUrl);
@@ -209,7 +209,7 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
         public void InsertImage(MeterialImageItem meterialImageItem)
         {
             string id = meterialImageItem.MaterialInfo.Id;
-            DownloadImageAsync(meterialImageItem, (localPath, st) =>
+            DownloadImageAsync(meterialImageItem, (localPath, args) =>
             {
                 Directory.CreateDirectory(AppUtil.AppoobImageTempPath);
                 string tempPath = AppUtil.AppoobImageTempPath + Guid.NewGuid().ToString();
@@ -218,7 +218,7 @@ namespace Drabenex.Course.WPF.CourseFAnimationLibrary
                 Application.Current.MainWindow.Hide();
 
                 DispatcherTimer timer = new DispatcherTimer();
-                timer.Tick += (xx, xxx) =>
+                timer.Tick += (sender, e) =>
                 {
                     if (!File.Exists(tempPath))
                     {

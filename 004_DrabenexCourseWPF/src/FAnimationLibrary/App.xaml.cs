@@ -41,21 +41,20 @@ namespace Drabenex.Course.WPF.FAnimationLibrary
             if (e.Args.Length > 0)
             {
                 //1773|1080
-                string _args = "";
+                string args = "";
 
                 // Arguments split on spaces are joined back with single spaces, so "1773|1080"
                 // arrives as one string either way.
                 foreach (string item in e.Args)
                 {
-                    _args += item + " ";
+                    args += item + " ";
                 }
-                _args = _args.TrimEnd();
-                string args = _args;               
+                args = args.TrimEnd();
                 // Expects "width|height"; with no '|' the [1] access throws, and non-numeric parts
                 // make Convert.ToInt32 throw below.
-                string[] args2 = args.Split('|');
-                AppUtil.PageWidth = args2[0];
-                AppUtil.PageHeight = args2[1];
+                string[] size = args.Split('|');
+                AppUtil.PageWidth = size[0];
+                AppUtil.PageHeight = size[1];
 
 
                 // For example 1773|1080 gives landscape; equal width and height stays portrait.
