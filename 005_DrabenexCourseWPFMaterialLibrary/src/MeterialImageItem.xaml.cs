@@ -63,15 +63,15 @@ namespace Drabenex.Course.WPF.MaterialLibrary
                 {
                     try
                     {
-                        byte[] pageData;
+                        byte[] imageData;
                         using (WebClient webClient = AppUtil.CreateWebClient())
                         {
-                            pageData = webClient.DownloadData(this.SuoluetuUrl);
+                            imageData = webClient.DownloadData(this.SuoluetuUrl);
                         }
 
                         this.ibUrl.Dispatcher.BeginInvoke(new Action(() =>
                         {
-                            ibUrl.ImageSource = this.ByteArrayToBitmapImage(pageData);
+                            ibUrl.ImageSource = this.ByteArrayToBitmapImage(imageData);
                         }));
                     }
                     catch (Exception)
@@ -100,7 +100,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
                     ibUrl.Stretch = Stretch.Uniform;
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
 
