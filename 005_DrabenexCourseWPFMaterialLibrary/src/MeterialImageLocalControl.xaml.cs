@@ -106,7 +106,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
                 return;
             _lastClickTime = DateTime.Now;
 
-            int v = pageControl.PageIndex - 1 - e.Delta / 120;
+            int v = pageControl.PageIndex - 1 - e.Delta / Mouse.MouseWheelDeltaForOneLine;
 
             // Past the end, jumps to the last page unless there are no pages or the last page is
             // already shown.
@@ -307,8 +307,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
         /// </summary>
         public void SetWpWidth()
         {
-            int cols = 0;
-            cols = Convert.ToInt32(AppUtil.AppWidth - 20 - 165 - 254) / 172;
+            int cols = Convert.ToInt32(AppUtil.AppWidth - 20 - 165 - 254) / 172;
 
             this.wpList.Width = cols * 172;
         }
@@ -377,7 +376,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
             }
 
             List<string> finalList = null;
-            int pageNumberInt = Convert.ToInt32(pageNumberx);
+            int pageNumberInt = pageNumberx;
             int pageSizeInt = Convert.ToInt32(pageSize);
 
             // Name matching uses the file name only and is case sensitive. The folder filter is a
@@ -567,74 +566,71 @@ namespace Drabenex.Course.WPF.MaterialLibrary
             item.SetMouseEnter();
         }
 
-        MeterialImageInfo ConvertToMaterialInfo(FileInfo obj)
+        MeterialImageInfo ConvertToMaterialInfo(FileInfo file)
         {
-            var m_MeterialImageInfo = new MeterialImageInfo();
-            m_MeterialImageInfo.Id = obj.Name;
-            m_MeterialImageInfo.Name = obj.Name;
+            var materialInfo = new MeterialImageInfo();
+            materialInfo.Id = file.Name;
+            materialInfo.Name = file.Name;
 
             // PrewUrl is set only for files under one of the three known roots. Checks run in
             // order and later matches overwrite earlier ones, so CommonSucaiPath wins when roots
             // overlap.
-            string prewUrl = obj.FullName;
+            string prewUrl = file.FullName;
 
             if (!string.IsNullOrEmpty(AppUtil.ApImageLocalPath))
             {
                 FileInfo imageLocalPathInfo = new FileInfo(AppUtil.ApImageLocalPath);
                 string directImageLocalPath = imageLocalPathInfo.DirectoryName;
-                if (obj.FullName.StartsWith(directImageLocalPath))
+                if (file.FullName.StartsWith(directImageLocalPath))
                 {
-                    FileInfo imageLocalPathInfo2 = new FileInfo(AppUtil.ApImageLocalPath);
-                    string imageArrName = obj.FullName.Replace(imageLocalPathInfo2.DirectoryName + "\\", "");
+                    string imageArrName = file.FullName.Replace(directImageLocalPath + "\\", "");
 
-                    prewUrl = imageLocalPathInfo2.DirectoryName + "\\imageplayer.html?imgurl=" + imageArrName;
-                    m_MeterialImageInfo.PrewUrl = prewUrl;
+                    prewUrl = directImageLocalPath + "\\imageplayer.html?imgurl=" + imageArrName;
+                    materialInfo.PrewUrl = prewUrl;
                 }
             }
 
             if (!string.IsNullOrEmpty(AppUtil.ApplocalImagePath))
             {
-                if (obj.FullName.StartsWith(AppUtil.ApplocalImagePath))
+                if (file.FullName.StartsWith(AppUtil.ApplocalImagePath))
                 {
-                    string imageArrName = obj.FullName.Replace(AppUtil.ApplocalImagePath + "\\", "");
+                    string imageArrName = file.FullName.Replace(AppUtil.ApplocalImagePath + "\\", "");
                     prewUrl = AppUtil.ApplocalImagePath + "\\imageplayer.html?imgurl=" + imageArrName;
-                    m_MeterialImageInfo.PrewUrl = prewUrl;
+                    materialInfo.PrewUrl = prewUrl;
                 }
             }
 
             if (!string.IsNullOrEmpty(AppUtil.CommonSucaiPath))
             {
-                if (obj.FullName.StartsWith(AppUtil.CommonSucaiPath))
+                if (file.FullName.StartsWith(AppUtil.CommonSucaiPath))
                 {
-                    string imageArrName = obj.FullName.Replace(AppUtil.CommonSucaiPath + "\\", "");
+                    string imageArrName = file.FullName.Replace(AppUtil.CommonSucaiPath + "\\", "");
 
                     prewUrl = AppUtil.CommonSucaiPath + "\\imageplayer.html?imgurl=" + imageArrName;
-                    m_MeterialImageInfo.PrewUrl = prewUrl;
+                    materialInfo.PrewUrl = prewUrl;
                 }
             }
 
             // The key is path plus creation time of day, so a file recreated at another time gets
             // a new GUID. The same key always maps to the same GUID.
-            string key = "";
+            string key = file.FullName + "?" + file.CreationTime.ToLongTimeString();
 
-            key = obj.FullName + "?" + obj.CreationTime.ToLongTimeString();
+            materialInfo.EntityUrl = file.FullName;
 
-            m_MeterialImageInfo.EntityUrl = obj.FullName;
-
-            m_MeterialImageInfo.SuoluetuUrl = obj.FullName;
+            materialInfo.SuoluetuUrl = file.FullName;
 
             if (!AppUtil.AppGuidDic.ContainsKey(key))
             {
                 string guid = System.Guid.NewGuid().ToString();
                 AppUtil.AppGuidDic.Add(key, guid);
-                m_MeterialImageInfo.Guid = guid;
+                materialInfo.Guid = guid;
             }
             else
             {
-                m_MeterialImageInfo.Guid = AppUtil.AppGuidDic[key];
+                materialInfo.Guid = AppUtil.AppGuidDic[key];
             }
 
-            return m_MeterialImageInfo;
+            return materialInfo;
         
         }
 
@@ -642,7 +638,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
         /// Hand-off to the host: a temp file named by a new GUID holding "LocalImage|path|guid".
         /// The window then hides and waits for the host to delete that file.
         /// </summary>
-        public void InsertImage(MeterialLocalImageItem MeterialLocalImageItem)
+        public void InsertImage(MeterialLocalImageItem item)
         {
 
             if (!System.IO.Directory.Exists(AppUtil.AppoobImageTempPath))
@@ -655,7 +651,7 @@ namespace Drabenex.Course.WPF.MaterialLibrary
 
             using (System.IO.StreamWriter writer = System.IO.File.CreateText(tempPath))
             {
-                writer.Write("LocalImage|" + MeterialLocalImageItem.MaterialInfo.EntityUrl + "|" + MeterialLocalImageItem.MaterialInfo.Guid);
+                writer.Write("LocalImage|" + item.MaterialInfo.EntityUrl + "|" + item.MaterialInfo.Guid);
             }
 
             Application.Current.MainWindow.Hide();
@@ -668,12 +664,12 @@ namespace Drabenex.Course.WPF.MaterialLibrary
         /// Polls for the hand-off file. Once it is gone, the process ends. TimeSpan(300) is 300
         /// ticks (30 µs), so the timer fires as often as the dispatcher allows.
         /// </summary>
-        void HideMe(string temppath)
+        void HideMe(string tempPath)
         {
             System.Windows.Threading.DispatcherTimer timer = new System.Windows.Threading.DispatcherTimer();
-            timer.Tick += (xx, xxx) =>
+            timer.Tick += (sender, e) =>
             {
-                if (System.IO.File.Exists(temppath) == false)
+                if (System.IO.File.Exists(tempPath) == false)
                 {
                     System.Diagnostics.Process.GetCurrentProcess().Kill();
                 }
