@@ -1,4 +1,4 @@
-// The close button's image (FormServerFilterFiles2.Designer.cs): a blank placeholder, as the
+// The close button's image (FormServerFilterFiles2.cs): a blank placeholder, as the
 // original image is not among the sources.
 namespace ZAliyunTool.Properties
 {
