@@ -616,11 +616,11 @@ namespace ZAliyunTool
             ListNeedUploadFiles.Clear();
 
 
-            var directionFilesPath = Directory.EnumerateFiles(FilePath).ToList();
-            var directionFilesDirectories = Directory.EnumerateDirectories(FilePath).ToList();
+            var directoryFilePaths = Directory.EnumerateFiles(FilePath).ToList();
+            var subDirectories = Directory.EnumerateDirectories(FilePath).ToList();
 
             //file
-            foreach (var item in directionFilesPath)
+            foreach (var item in directoryFilePaths)
             {
 
                 var fileInfo = new FileInfo(item);
@@ -657,12 +657,12 @@ namespace ZAliyunTool
             }
 
             //folder
-            foreach (string item in directionFilesDirectories)
+            foreach (string item in subDirectories)
             {
-                var directionFilesPath2 = Directory.EnumerateFiles(item).ToList();
-                foreach (var item2 in directionFilesPath2)
+                var subDirectoryFilePaths = Directory.EnumerateFiles(item).ToList();
+                foreach (var item2 in subDirectoryFilePaths)
                 {
-                    var directionInfo = new DirectoryInfo(item);
+                    var subDirectoryInfo = new DirectoryInfo(item);
                     var fileInfo = new FileInfo(item2);
                     if (string.IsNullOrEmpty(fileInfo.Extension))
                     {
@@ -670,7 +670,7 @@ namespace ZAliyunTool
                     }
                     string serverFileName = ServerFilePath + "/" + item2.Replace(FilePath, "").Replace("\\", "/");
                     var purenessServerFileName = fileInfo.Name.Replace(fileInfo.Extension, "");
-                    if (directionInfo.Name.Replace(fileInfo.Extension, "") == CourseId)
+                    if (subDirectoryInfo.Name.Replace(fileInfo.Extension, "") == CourseId)
                     {
                         serverFileName = serverFileName.Replace(CourseId, CourseNo);
                         purenessServerFileName = purenessServerFileName.Replace(CourseId, CourseNo);
