@@ -804,13 +804,13 @@ namespace ZAliyunTool
 
                 int count = ListNeedUploadFiles.Count;
 
-                double proli = System.Convert.ToDouble(80.0 / needUplpadCount);
-                int length = needUplpadCount - count;
-                proValue = System.Convert.ToInt32(length * proli) + 20;
+                double progressPerFile = 80.0 / needUplpadCount;
+                int uploadedCount = needUplpadCount - count;
+                proValue = System.Convert.ToInt32(uploadedCount * progressPerFile) + 20;
 
 
 
-                msg = string.Format("正在上传第{0}个文件，还有{1}个文件，共{2}个文件，请稍等...", length + 1, count - 1, needUplpadCount);
+                msg = string.Format("正在上传第{0}个文件，还有{1}个文件，共{2}个文件，请稍等...", uploadedCount + 1, count - 1, needUplpadCount);
             }
             this.Invoke(new Action(() =>
             {
