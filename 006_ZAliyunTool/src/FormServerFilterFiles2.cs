@@ -1136,12 +1136,12 @@ namespace ZAliyunTool
 
 
 
-            var indexfiles = new List<List<int>>();
+            var partIndexesPerWorker = new List<List<int>>();
             for (int i = 0; i < maxbackThreadCount; i++)
             {
-                indexfiles.Add(new List<int>());
+                partIndexesPerWorker.Add(new List<int>());
             }
-            Int32 tempcount = 0;
+            Int32 workerIndex = 0;
             for (int i = 0; i < partcount; i++)
             {
                 bool havauploaded = false;
@@ -1158,15 +1158,15 @@ namespace ZAliyunTool
                 {
                     continue;
                 }
-                indexfiles[tempcount].Add(i);
-                tempcount++;
-                if (tempcount == maxbackThreadCount)
+                partIndexesPerWorker[workerIndex].Add(i);
+                workerIndex++;
+                if (workerIndex == maxbackThreadCount)
                 {
-                    tempcount = 0;
+                    workerIndex = 0;
                 }
             }
             backThreadCount = 0;
-            foreach (var item in indexfiles)
+            foreach (var item in partIndexesPerWorker)
             {
                 if (item.Count > 0)
                 {
@@ -1220,8 +1220,8 @@ namespace ZAliyunTool
         private void Bw_DoWork(object sender, DoWorkEventArgs e)
         {
             object[] param = e.Argument as object[];
-            var indexfile = (List<int>)param[0];
-            foreach (var item in indexfile)
+            var partIndexes = (List<int>)param[0];
+            foreach (var item in partIndexes)
             {
                 try
                 {
