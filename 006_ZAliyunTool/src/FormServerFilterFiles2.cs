@@ -1299,10 +1299,10 @@ namespace ZAliyunTool
                 bool isUploaded = false;
                 bool haError = false;
                 UploadSingleFileStartTime = DateTime.Now;
-                Timer reStartUploadTimer = new Timer();
-                reStartUploadTimer.Tick += (_, __) =>
+                Timer waitUploadTimer = new Timer();
+                waitUploadTimer.Tick += (_, __) =>
                 {
-                    reStartUploadTimer.Stop();
+                    waitUploadTimer.Stop();
                     var during = DateTime.Now - UploadSingleFileStartTime;
                     var totalSeconds = during.TotalSeconds;
                     if (totalSeconds > waitingSingleFileDuring || haError)
@@ -1325,10 +1325,10 @@ namespace ZAliyunTool
                         }
                         else
                         {
-                            reStartUploadTimer.Start();
+                            waitUploadTimer.Start();
                         }
                     }
-                }; reStartUploadTimer.Interval = 500;
+                }; waitUploadTimer.Interval = 500;
                 Thread asyncputplan = new Thread(new ThreadStart(() =>
                 {
                     try
@@ -1354,7 +1354,7 @@ namespace ZAliyunTool
                     isUploaded = true;
                 }));
 
-                reStartUploadTimer.Start();
+                waitUploadTimer.Start();
                 asyncputplan.Start();
             }
         }
