@@ -96,7 +96,7 @@ namespace ZAliyunTool
         string nextNextMarker = "";
 
         Timer reStartUploadTimer = new Timer();
-        EventHandler rventHandler = null;
+        EventHandler reStartUploadHandler = null;
 
         DateTime ClosingStartTime;
 
@@ -502,9 +502,9 @@ namespace ZAliyunTool
             SaveLogToLocal("尝试重新连接1");
             int index = 1;
 
-            if (rventHandler == null)
+            if (reStartUploadHandler == null)
             {
-                reStartUploadTimer.Tick += rventHandler = new EventHandler((_, __) =>
+                reStartUploadTimer.Tick += reStartUploadHandler = new EventHandler((_, __) =>
                 {
                     if (!RestartStartTime.HasValue)
                     {
@@ -722,7 +722,7 @@ namespace ZAliyunTool
             {
 
 
-                Thread asyncputplan = new Thread(new ThreadStart(() =>
+                Thread uploadThread = new Thread(new ThreadStart(() =>
                 {
                     if (fileInfo.FileInfo.Length > NeedPartSize)
                     {
@@ -738,7 +738,7 @@ namespace ZAliyunTool
                         AsyncPutObject(fileInfo);
                     }
                 }));
-                asyncputplan.Start();
+                uploadThread.Start();
 
             }
         }
@@ -1329,7 +1329,7 @@ namespace ZAliyunTool
                         }
                     }
                 }; waitUploadTimer.Interval = 500;
-                Thread asyncputplan = new Thread(new ThreadStart(() =>
+                Thread uploadThread = new Thread(new ThreadStart(() =>
                 {
                     try
                     {
@@ -1355,7 +1355,7 @@ namespace ZAliyunTool
                 }));
 
                 waitUploadTimer.Start();
-                asyncputplan.Start();
+                uploadThread.Start();
             }
         }
 
