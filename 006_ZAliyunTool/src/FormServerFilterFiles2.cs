@@ -408,8 +408,8 @@ namespace ZAliyunTool
                 {
                     continue;
                 }
-                var header = ListNeedUploadFiles.FirstOrDefault(k => k.ServerFileName == item.Key);
-                if (header != null)
+                var localFile = ListNeedUploadFiles.FirstOrDefault(k => k.ServerFileName == item.Key);
+                if (localFile != null)
                 {
                     continue;
                 }
@@ -752,8 +752,8 @@ namespace ZAliyunTool
                 bool havaUploaded = false;
                 if (!NeedReUploadFiles.Contains(fileInfo.FileInfo.Name))
                 {
-                    var header = OssObjectSummaryList.FirstOrDefault(k => k.Key == fileInfo.ServerFileName);
-                    if (header != null)
+                    var serverObject = OssObjectSummaryList.FirstOrDefault(k => k.Key == fileInfo.ServerFileName);
+                    if (serverObject != null)
                     {
                         havaUploaded = true;
                     }
@@ -1029,8 +1029,8 @@ namespace ZAliyunTool
             bool havaUploaded = false;
             if (!NeedReUploadFiles.Contains(CurrentFileInfo.FileInfo.Name))
             {
-                var header = OssObjectSummaryList.FirstOrDefault(k => k.Key == CurrentFileInfo.ServerFileName);
-                if (header != null)
+                var serverObject = OssObjectSummaryList.FirstOrDefault(k => k.Key == CurrentFileInfo.ServerFileName);
+                if (serverObject != null)
                 {
                     havaUploaded = true;
                 }
@@ -1147,8 +1147,8 @@ namespace ZAliyunTool
                 bool havauploaded = false;
                 foreach (var litem in lstParts)
                 {
-                    var header = litem.Parts.FirstOrDefault(k => k.PartNumber == i + 1);
-                    if (header != null)
+                    var uploadedPart = litem.Parts.FirstOrDefault(k => k.PartNumber == i + 1);
+                    if (uploadedPart != null)
                     {
                         havauploaded = true;
                         continue;
@@ -1262,8 +1262,8 @@ namespace ZAliyunTool
             bool havaUploaded = false;
             if (!NeedReUploadFiles.Contains(fileInfo.FileInfo.Name))
             {
-                var header = OssObjectSummaryList.FirstOrDefault(k => k.Key == fileInfo.ServerFileName);
-                if (header != null)
+                var serverObject = OssObjectSummaryList.FirstOrDefault(k => k.Key == fileInfo.ServerFileName);
+                if (serverObject != null)
                 {
                     havaUploaded = true;
                 }
