@@ -281,8 +281,8 @@ namespace ZAliyunTool
                 securityToken = myargs[11];
 
 
-                var ccode = ServerFilePath.Split(new char[] { '/' }).Where(p => !string.IsNullOrEmpty(p)).ToList();
-                CourseCode = ccode[ccode.Count - 1];
+                var pathParts = ServerFilePath.Split(new char[] { '/' }).Where(p => !string.IsNullOrEmpty(p)).ToList();
+                CourseCode = pathParts[pathParts.Count - 1];
                 StartUpload();
 
             }
