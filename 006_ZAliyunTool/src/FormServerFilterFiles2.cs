@@ -781,7 +781,7 @@ namespace ZAliyunTool
             }
             catch (Exception ex)
             {
-                SaveLogToLocal(string.Format(@"上传失败") + ex.Message + "\r\n" + ex.StackTrace);
+                SaveLogToLocal("上传失败" + ex.Message + "\r\n" + ex.StackTrace);
                 if (fileStream != null)
                 {
                     fileStream.Close();
@@ -1008,7 +1008,7 @@ namespace ZAliyunTool
             }
             catch (Exception ex)
             {
-                SaveLogToLocal(string.Format(@"上传失败") + ex.Message + "\r\n" + ex.StackTrace);
+                SaveLogToLocal("上传失败" + ex.Message + "\r\n" + ex.StackTrace);
             }
             finally
             {
