@@ -134,10 +134,10 @@ namespace ZAliyunTool
             // unresponsive until every download and the converter finish.
             foreach (OssObjectSummary o in OssObjectSummaryListDownload)
             {
-                OssObject Object = CurrentClient.GetObject(BucketName, o.Key);
+                OssObject ossObject = CurrentClient.GetObject(BucketName, o.Key);
                 // Removing the leading typed prefix turns "prefix/sub/a.txt" into "sub/a.txt", keeping
                 // the server's folder layout under the data folder.
-                string downLoadFile = Object.Key.Substring(ServerFilePath.Length);
+                string downLoadFile = ossObject.Key.Substring(ServerFilePath.Length);
                 try
                 {
                     string localPath = System.IO.Path.GetFullPath(data + downLoadFile);
@@ -156,7 +156,7 @@ namespace ZAliyunTool
                     // file starts empty.
                     using (System.IO.FileStream fs = new System.IO.FileStream(localPath, System.IO.FileMode.OpenOrCreate))
                     {
-                        Object.Content.CopyTo(fs);
+                        ossObject.Content.CopyTo(fs);
                     }
                 }
                 catch (Exception ex)
@@ -166,7 +166,7 @@ namespace ZAliyunTool
                 }
                 finally
                 {
-                    Object.Content.Close();
+                    ossObject.Content.Close();
                 }
 
             }
