@@ -68,9 +68,7 @@ namespace ZAliyunTool
                 OssClient client = new OssClient(new Uri(endPoint), ak, sk, conf);
 
                 //直接传
-                string store_bucket = bucketName;
-                string filePath = fileName;
-                FileInfo fi = new FileInfo(filePath);
+                FileInfo fi = new FileInfo(fileName);
 
                 ObjectMetadata objectMeta = new ObjectMetadata();
                 // 30 * 24 * 3600 = 2592000, so the header becomes "max-age=2592000".
@@ -79,7 +77,7 @@ namespace ZAliyunTool
                 // The using block closes the file handle even when PutObject throws.
                 using (FileStream sourceFileSteam = fi.OpenRead())
                 {
-                    PutObjectResult result = client.PutObject(store_bucket, webFilePath, sourceFileSteam, objectMeta);
+                    PutObjectResult result = client.PutObject(bucketName, webFilePath, sourceFileSteam, objectMeta);
                 }
 
                 callBackStr = "1";
@@ -242,7 +240,6 @@ namespace ZAliyunTool
                 string objectPath = "log/";
                 // A nodeType of "abc/" gives "log/abc/". The trim avoids a doubled slash.
                 objectPath += nodeType.TrimEnd('/') + "/";
-                string buckName = bucketName;
                 string folderName = "KeLogs";
                 string filePath = AppUtil.ConfigFileAddress + "\\" + folderName + "\\";
                 if (!Directory.Exists(filePath))
@@ -262,7 +259,7 @@ namespace ZAliyunTool
                     {
                         // The object key is prefix plus file name. A file with the same name
                         // overwrites the earlier object.
-                        PutObjectResult result = client.PutObject(buckName, objectPath + fi.Name, sourceFileSteam, objectMeta);
+                        PutObjectResult result = client.PutObject(bucketName, objectPath + fi.Name, sourceFileSteam, objectMeta);
                     }
                 }
                 //文件上传完成后移除文件夹
