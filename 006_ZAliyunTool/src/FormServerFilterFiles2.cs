@@ -1204,11 +1204,11 @@ namespace ZAliyunTool
         /// 获取分片上传分片
         /// </summary>
         /// <param name="lst"></param>
-        /// <param name="index"></param>
-        private void GetServerPart(List<Aliyun.OSS.PartListing> lst, int index, Aliyun.OSS.OssClient client, string key, string uploadId)
+        /// <param name="partNumberMarker"></param>
+        private void GetServerPart(List<Aliyun.OSS.PartListing> lst, int partNumberMarker, Aliyun.OSS.OssClient client, string key, string uploadId)
         {
             var listPartRequest = new Aliyun.OSS.ListPartsRequest(BucketName, key, uploadId);
-            listPartRequest.PartNumberMarker = index;
+            listPartRequest.PartNumberMarker = partNumberMarker;
             var result = client.ListParts(listPartRequest);
             lst.Add(result);
             if (result.Parts.Count() == result.MaxParts)
