@@ -170,7 +170,6 @@ namespace Prilano.Media
         private void OnDataAvailable(object sender, WaveInEventArgs e)
         {
             byte[] buffer = e.Buffer;
-            int bytes = e.BytesRecorded;
             // This is the space left before the ten-minute limit. Once it reaches 0 or less,
             // recording is stopped.
             int writeLength = (int)Math.Min(maxFileLength - waveFileWriter.Length, e.BytesRecorded);
