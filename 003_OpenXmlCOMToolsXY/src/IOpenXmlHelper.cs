@@ -3,9 +3,6 @@ using DocumentFormat.OpenXml.Packaging;
 using System.IO.Packaging;
 using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml;
-using C = DocumentFormat.OpenXml.Drawing;
-using P = DocumentFormat.OpenXml.Presentation;
-using A = DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml.Drawing.Charts;
 using System.Runtime.InteropServices;
 
