@@ -364,14 +364,14 @@ namespace OpenXmlCOMToolsXY
                 ShapeTree shapeTree = slidePart.Slide.CommonSlideData.ShapeTree;
                 string shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeId);
                 var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
-                string resultStr = string.Empty;
-                bool nullFill = false;
+                string groupFill = string.Empty;
+                bool groupHasFill = false;
                 if (targetShape?.LocalName == "grpSp") 
                 {
                     targetShape = FindTargetShape(targetShape, shapeIdStr);
-                    // The out flag here is the group's own hasFillProp, despite its name. It is
+                    // The out flag here is the group's own hasFillProp. It is
                     // true when the enclosing group defines a fill.
-                    resultStr = GetShapeFill(true, returnInformation,slidePart,_father,out nullFill);
+                    groupFill = GetShapeFill(true, returnInformation,slidePart,_father,out groupHasFill);
                 }
                 if (targetShape == null)
                 {
@@ -386,9 +386,9 @@ namespace OpenXmlCOMToolsXY
                 // only strings are used after this point.
                 doc.Close();
                 //若当前没有任何背景填充属性，且所属的parent存在背景填充属性，则应用之
-                if (hasFillProp == false && nullFill == true)
+                if (hasFillProp == false && groupHasFill == true)
                 {
-                    returnInformation = resultStr;
+                    returnInformation = groupFill;
                 }
                 return returnInformation;
             }
@@ -420,14 +420,14 @@ namespace OpenXmlCOMToolsXY
                     ShapeTree shapeTree = slidePart.Slide.CommonSlideData.ShapeTree;
                     string shapeIdStr = string.Format("<p:cNvPr id=\"{0}\"", shapeId);
                     var targetShape = shapeTree.FirstOrDefault(p => p.InnerXml.IndexOf(shapeIdStr) != -1);
-                    string resultStr = string.Empty;
-                    bool hasGlow=false;
+                    string groupGlow = string.Empty;
+                    bool groupHasGlow=false;
                     if (targetShape.LocalName == "grpSp") 
                     {
                         targetShape = FindTargetShape(targetShape, shapeIdStr);
-                        // hasGlow becomes true as soon as the group's spPr has an effectLst, even
-                        // one without a glow. In that case resultStr stays empty.
-                        resultStr = GetShapeGlow(true, returnInformation,slidePart,_father, out hasGlow);
+                        // groupHasGlow becomes true as soon as the group's spPr has an effectLst, even
+                        // one without a glow. In that case groupGlow stays empty.
+                        groupGlow = GetShapeGlow(true, returnInformation,slidePart,_father, out groupHasGlow);
                     }
                     if (targetShape == null)
                     {
@@ -439,9 +439,9 @@ namespace OpenXmlCOMToolsXY
                     doc.Close();
                     // The group's glow is used only when the shape itself has no effectLst. A
                     // shape with an empty effectLst therefore hides the group's glow.
-                    if (hasGlowProp == false && hasGlow == true)
+                    if (hasGlowProp == false && groupHasGlow == true)
                     {
-                        returnInformation = resultStr;
+                        returnInformation = groupGlow;
                     }
                     return returnInformation;
                 }
