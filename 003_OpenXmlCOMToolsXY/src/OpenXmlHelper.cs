@@ -95,15 +95,15 @@ namespace OpenXmlCOMToolsXY
                 }
                 // Takes the first prst attribute on the first prstGeom under spPr. A shape with
                 // custGeom, or with no spPr, falls through to null.
-                foreach (var pK in targetShape)
+                foreach (var shapeChild in targetShape)
                 {
-                    if (pK.LocalName == "spPr")
+                    if (shapeChild.LocalName == "spPr")
                     {
-                        foreach (var pRs in pK)
+                        foreach (var shapeProperty in shapeChild)
                         {
-                            if (pRs.LocalName == "prstGeom")
+                            if (shapeProperty.LocalName == "prstGeom")
                             {
-                                IList<DocumentFormat.OpenXml.OpenXmlAttribute> listAttributes = pRs.GetAttributes();
+                                IList<DocumentFormat.OpenXml.OpenXmlAttribute> listAttributes = shapeProperty.GetAttributes();
                                 foreach (DocumentFormat.OpenXml.OpenXmlAttribute attribute in listAttributes)
                                 {
                                     if (attribute.LocalName == "prst")
@@ -770,22 +770,22 @@ namespace OpenXmlCOMToolsXY
                 }
                 // In a pic element, blipFill comes before spPr. A clrChange with clrTo therefore
                 // stops the scan before the spPr checks can change the answer.
-                foreach (var pK in targetShape)
+                foreach (var shapeChild in targetShape)
                 {
-                    if (pK.LocalName == "blipFill")
+                    if (shapeChild.LocalName == "blipFill")
                     {
                         bool isClrChange = false;
-                        foreach (var pRs in pK)
+                        foreach (var blipFillChild in shapeChild)
                         {
-                            if (pRs.LocalName == "blip")
+                            if (blipFillChild.LocalName == "blip")
                             {
-                                foreach (var pKey in pRs)
+                                foreach (var blipChild in blipFillChild)
                                 {
-                                    if (pKey.LocalName == "clrChange")
+                                    if (blipChild.LocalName == "clrChange")
                                     {
-                                        foreach (var kRs in pKey)
+                                        foreach (var clrChangeChild in blipChild)
                                         {
-                                            if (kRs.LocalName == "clrTo")
+                                            if (clrChangeChild.LocalName == "clrTo")
                                             {
                                                 returnInfomation = "false";
                                                 isClrChange = true;
@@ -809,24 +809,24 @@ namespace OpenXmlCOMToolsXY
                             break;
                         }
                     }
-                    else if (pK.LocalName == "spPr")
+                    else if (shapeChild.LocalName == "spPr")
                     {
-                        foreach (var pRs in pK)
+                        foreach (var shapeProperty in shapeChild)
                         {
                             // Any 3D scene, 3D shape or effect list counts as customised. The
                             // break stops reading further spPr children, so a prstGeom after these
                             // is ignored.
-                            if (pRs.LocalName == "scene3d" || pRs.LocalName == "sp3d" || pRs.LocalName == "effectLst")
+                            if (shapeProperty.LocalName == "scene3d" || shapeProperty.LocalName == "sp3d" || shapeProperty.LocalName == "effectLst")
                             {
-                                if (pRs.LocalName == "effectLst")
+                                if (shapeProperty.LocalName == "effectLst")
                                 {
                                     returnInfomation = "false";
-                                    foreach (var sRs in pRs)
+                                    foreach (var effect in shapeProperty)
                                     {
                                         // "reflection" replaces "false" so the caller can handle
                                         // reflection on its own. Other effects in the same list
                                         // still give "false".
-                                        if (sRs.LocalName == "reflection")
+                                        if (effect.LocalName == "reflection")
                                         {
                                             returnInfomation = "reflection";
                                         }
@@ -838,9 +838,9 @@ namespace OpenXmlCOMToolsXY
                                 }
                                 break;
                             }
-                            else if (pRs.LocalName == "prstGeom")
+                            else if (shapeProperty.LocalName == "prstGeom")
                             {
-                                IList<DocumentFormat.OpenXml.OpenXmlAttribute> listAttributes = pRs.GetAttributes();
+                                IList<DocumentFormat.OpenXml.OpenXmlAttribute> listAttributes = shapeProperty.GetAttributes();
                                 foreach (DocumentFormat.OpenXml.OpenXmlAttribute attribute in listAttributes)
                                 {
                                     if (attribute.LocalName == "prst")
@@ -1009,16 +1009,16 @@ namespace OpenXmlCOMToolsXY
                 {
                     if (p.LocalName == spPr)
                     {
-                        foreach (var pK in p)
+                        foreach (var shapeProperty in p)
                         {
-                            if (pK.LocalName == scene3d)
+                            if (shapeProperty.LocalName == scene3d)
                             {
                                 doc.Close();
                                 return true;
                             }
-                            else if (pK.LocalName == effectLst)
+                            else if (shapeProperty.LocalName == effectLst)
                             {
-                                var effLst = (C.EffectList)pK;
+                                var effLst = (C.EffectList)shapeProperty;
                                 if (effLst.Blur != null)
                                 {
                                     doc.Close();
@@ -1041,15 +1041,15 @@ namespace OpenXmlCOMToolsXY
                     {
                         // The outer loop repeats the inner scan once per txBody child. The answer
                         // is the same each time, so only the cost grows.
-                        foreach (var pK in p)
+                        foreach (var unused in p)
                         {
-                            foreach (var pK2 in p)
+                            foreach (var bodyChild in p)
                             {
-                                if (pK2.LocalName == bodyPr)
+                                if (bodyChild.LocalName == bodyPr)
                                 {
-                                    foreach (var pK3 in pK2)
+                                    foreach (var bodyPrChild in bodyChild)
                                     {
-                                        if (pK3.LocalName == scene3d)
+                                        if (bodyPrChild.LocalName == scene3d)
                                         {
                                             doc.Close();
                                             return true;
@@ -1097,11 +1097,11 @@ namespace OpenXmlCOMToolsXY
                 {
                     if (p.LocalName == "txBody")
                     {
-                        foreach (var pK in p)
+                        foreach (var bodyChild in p)
                         {
-                            if (pK.LocalName == "bodyPr")
+                            if (bodyChild.LocalName == "bodyPr")
                             {
-                                if ((pK as DocumentFormat.OpenXml.Drawing.BodyProperties).Anchor == null)
+                                if ((bodyChild as DocumentFormat.OpenXml.Drawing.BodyProperties).Anchor == null)
                                 {
                                     returnValue = "Top|";
                                 }
@@ -1109,7 +1109,7 @@ namespace OpenXmlCOMToolsXY
                                 {
                                     // The anchor is matched by its SDK enum name, so justified and
                                     // distributed anchors fall to the default "Top|".
-                                    switch ((pK as DocumentFormat.OpenXml.Drawing.BodyProperties).Anchor.Value.ToString())
+                                    switch ((bodyChild as DocumentFormat.OpenXml.Drawing.BodyProperties).Anchor.Value.ToString())
                                     {
                                         case "Top":
                                             returnValue = "Top|";
@@ -1128,9 +1128,9 @@ namespace OpenXmlCOMToolsXY
                                 // Only the first child of bodyPr decides the autofit flag. A
                                 // bodyPr with no children returns just "Top|" (or the anchor) with
                                 // no flag, since the loop body never runs.
-                                foreach (var dg in pK)
+                                foreach (var bodyPrChild in bodyChild)
                                 {
-                                    switch (dg.LocalName)
+                                    switch (bodyPrChild.LocalName)
                                     {
                                         case "spAutoFit":
                                             doc.Close();
@@ -2428,19 +2428,19 @@ namespace OpenXmlCOMToolsXY
                 var shapeProperties = targetShape.GetFirstChild<P.ShapeProperties>();
                 if (shapeProperties != null)
                 {
-                    foreach (var pK in shapeProperties)
+                    foreach (var shapeProperty in shapeProperties)
                     {
-                        if ((pK as A.BlipFill) != null)
+                        if ((shapeProperty as A.BlipFill) != null)
                         {
                             //a:blip 可能为空
-                            foreach (var pKs in pK)
+                            foreach (var blipFillChild in shapeProperty)
                             {
-                                if ((pKs as A.Blip) != null)
+                                if ((blipFillChild as A.Blip) != null)
                                 {
-                                    string rString = ((A.Blip)pKs).Embed.Value;
+                                    string embedId = ((A.Blip)blipFillChild).Embed.Value;
                                     // The cast requires the relationship to point to an image
                                     // part. Other part types throw.
-                                    ImagePart part = (ImagePart)slidePart.GetPartById(rString);
+                                    ImagePart part = (ImagePart)slidePart.GetPartById(embedId);
                                     using (Stream stream = part.GetStream())
                                     using (MemoryStream memory = new MemoryStream())
                                     {
