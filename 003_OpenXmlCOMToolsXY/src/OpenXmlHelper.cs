@@ -182,17 +182,17 @@ namespace OpenXmlCOMToolsXY
             {
                 if (p.LocalName == rootTag)
                 {
-                    foreach (var pRs in p) 
+                    foreach (var blipFillChild in p) 
                     {
-                        switch (pRs.LocalName)
+                        switch (blipFillChild.LocalName)
                         {
                             case "blip":
                                 returnInfomation = "blipFill";
-                                var blip = pRs as Blip;
+                                var blip = blipFillChild as Blip;
                                 if (blip.Embed.HasValue)
                                 {
-                                    string rString = blip.Embed.Value;
-                                    var part = sli.GetPartById(rString);
+                                    string embedId = blip.Embed.Value;
+                                    var part = sli.GetPartById(embedId);
                                     returnInfomation += "," + part.ContentType;
                                     // The whole image part is read into memory and Base64-encoded,
                                     // so the returned string grows by about 4/3 of the image size.
@@ -239,15 +239,15 @@ namespace OpenXmlCOMToolsXY
             }
             // A connector whose cNvCxnSpPr has any child, such as connection locks or start/end
             // links, returns empty before any geometry is read.
-            foreach (var pn in targetShape)
+            foreach (var shapeChild in targetShape)
             {
-                if (pn.LocalName == "nvCxnSpPr")
+                if (shapeChild.LocalName == "nvCxnSpPr")
                 {
-                    foreach (var pnKeys in pn)
+                    foreach (var nvChild in shapeChild)
                     {
-                        if (pnKeys.LocalName == "cNvCxnSpPr")
+                        if (nvChild.LocalName == "cNvCxnSpPr")
                         {
-                            if (pnKeys.ChildElements.Count > 0)
+                            if (nvChild.ChildElements.Count > 0)
                             {
                                 return string.Empty;
                             }
@@ -259,27 +259,27 @@ namespace OpenXmlCOMToolsXY
             {
                 if (p.LocalName == rootTag)
                 {
-                    foreach (var pRs in p)
+                    foreach (var shapeProperty in p)
                     {
-                        switch (pRs.LocalName)
+                        switch (shapeProperty.LocalName)
                         {
                             case "prstGeom":
                                 // Preset.Value.ToString() gives the SDK enum name, not the XML
                                 // token, for example "Line" rather than "line". Callers must match
                                 // on that spelling.
-                                returnInfomation += "|prstGeom:" + (pRs as PresetGeometry).Preset.Value.ToString();
+                                returnInfomation += "|prstGeom:" + (shapeProperty as PresetGeometry).Preset.Value.ToString();
                                 break;
                             case "ln":
                                 returnInfomation += "|ln:";
                                 // Only the presence of head and tail ends is reported, in document
                                 // order. Their type, width and length are not read.
-                                foreach (OpenXmlElement pLns in pRs.ChildElements)
+                                foreach (OpenXmlElement lineChild in shapeProperty.ChildElements)
                                 {
-                                    if (pLns is TailEnd)
+                                    if (lineChild is TailEnd)
                                     {
                                         returnInfomation += ",TailEnd";
                                     }
-                                    else if (pLns is HeadEnd)
+                                    else if (lineChild is HeadEnd)
                                     {
                                         returnInfomation += ",HeadEnd";
                                     }
@@ -471,13 +471,13 @@ namespace OpenXmlCOMToolsXY
             {
                 if (p.LocalName == rootTag)
                 {
-                    foreach (var pRs in p)
+                    foreach (var shapeProperty in p)
                     {
-                        switch (pRs.LocalName)
+                        switch (shapeProperty.LocalName)
                         {
                             case "effectLst":
                                 hasGlowProp = true;
-                                var effList = (C.EffectList)pRs;
+                                var effList = (C.EffectList)shapeProperty;
                                 if (effList.Glow != null)
                                 {
                                     if (effList.Glow.SchemeColor != null)
@@ -515,33 +515,33 @@ namespace OpenXmlCOMToolsXY
             {
                 rootTag = "grpSpPr";
             }
-            foreach (var ch in targetShape)
+            foreach (var shapeChild in targetShape)
             {
-                if (ch.LocalName == "style")
+                if (shapeChild.LocalName == "style")
                 {
                     bool isColor1Lum = false;
-                    foreach (var Ch1 in ch)
+                    foreach (var styleReference in shapeChild)
                     {
-                        switch (Ch1.LocalName)
+                        switch (styleReference.LocalName)
                         {
                             // fillRef idx is the index into the theme's fill style list. Values 1
                             // to 3 are handled; 0 or higher values leave the result unchanged and
                             // hasFillProp false.
                             case "fillRef":
-                                string str = null;
+                                string fillRefColor = null;
                                 //获取背景样式
-                                if (((StyleMatrixReferenceType)Ch1).SchemeColor != null)
+                                if (((StyleMatrixReferenceType)styleReference).SchemeColor != null)
                                 {
-                                    str = GetSchemeColorInfomation(((StyleMatrixReferenceType)Ch1).SchemeColor);
+                                    fillRefColor = GetSchemeColorInfomation(((StyleMatrixReferenceType)styleReference).SchemeColor);
                                 }
-                                switch (((StyleMatrixReferenceType)Ch1).Index.InnerText)
+                                switch (((StyleMatrixReferenceType)styleReference).Index.InnerText)
                                 {
                                     case "1":
                                         hasFillProp = true;
-                                        // For idx 1, str is null when fillRef has no schemeClr, so
+                                        // For idx 1, fillRefColor is null when fillRef has no schemeClr, so
                                         // the result can be null until a later spPr fill replaces
                                         // it.
-                                        returnInfomation = str;
+                                        returnInfomation = fillRefColor;
                                         break;
                                     case "2":
                                         hasFillProp = true;
@@ -552,15 +552,15 @@ namespace OpenXmlCOMToolsXY
                                         // value for both gradient stops. This line requires
                                         // fillRef to hold a schemeClr, since Val.Value is read
                                         // directly.
-                                        var color21 = GetSchemeColor(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 1);
-                                        var color22 = GetSchemeColor(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 2);
+                                        var color21 = GetSchemeColor(((StyleMatrixReferenceType)styleReference).SchemeColor.Val.Value, 1);
+                                        var color22 = GetSchemeColor(((StyleMatrixReferenceType)styleReference).SchemeColor.Val.Value, 2);
                                         returnInfomation = string.Format(returnInfomation, "FF" + color21, "FF" + color22);
                                         break;
                                     case "3":
                                         hasFillProp = true;
                                         returnInfomation = "gradFill,lin,0.5,0,0.5,1,0.00:{0},1.00:{1}";
-                                        var color31 = GetSchemeColor(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 3);
-                                        var color32 = GetSchemeColor(((StyleMatrixReferenceType)Ch1).SchemeColor.Val.Value, 4);
+                                        var color31 = GetSchemeColor(((StyleMatrixReferenceType)styleReference).SchemeColor.Val.Value, 3);
+                                        var color32 = GetSchemeColor(((StyleMatrixReferenceType)styleReference).SchemeColor.Val.Value, 4);
                                         returnInfomation = string.Format(returnInfomation, "FF" + color31, "FF" + color32);
                                         break;
                                 }
@@ -569,7 +569,7 @@ namespace OpenXmlCOMToolsXY
                                 // A style with effectRef idx 3 clears any fill taken from fillRef.
                                 // This happens after the loop, so it applies whatever order
                                 // fillRef and effectRef appear in.
-                                if (((StyleMatrixReferenceType)Ch1).Index.InnerText == "3")
+                                if (((StyleMatrixReferenceType)styleReference).Index.InnerText == "3")
                                 {
                                     isColor1Lum = true;
                                 }
@@ -587,10 +587,10 @@ namespace OpenXmlCOMToolsXY
             {
                 if (p.LocalName == rootTag)
                 {
-                    foreach (var pRs in p)
+                    foreach (var shapeProperty in p)
                     {
 
-                        switch (pRs.LocalName)
+                        switch (shapeProperty.LocalName)
                         {
                             //无填充
                             case "noFill":
@@ -604,9 +604,9 @@ namespace OpenXmlCOMToolsXY
                             case "gradFill":
                                 returnInfomation = string.Empty;
                                 hasFillProp = true;
-                                var grandfill = pRs as C.GradientFill;
+                                var gradientFill = shapeProperty as C.GradientFill;
                                 string fillInfo = "lin";
-                                foreach (var graChild in grandfill)
+                                foreach (var graChild in gradientFill)
                                 {
                                     if (graChild.LocalName == "lin")
                                     {
@@ -631,13 +631,13 @@ namespace OpenXmlCOMToolsXY
                                         return string.Empty;
                                     }
                                 }
-                                List<string> gradtsOptions = new List<string>();
+                                List<string> gradientStops = new List<string>();
                                 //存在渐变列表
-                                if (grandfill.GradientStopList != null)
+                                if (gradientFill.GradientStopList != null)
                                 {
-                                    foreach (var cS in grandfill.GradientStopList)
+                                    foreach (var stopElement in gradientFill.GradientStopList)
                                     {
-                                        C.GradientStop gs = (C.GradientStop)cS;
+                                        C.GradientStop gs = (C.GradientStop)stopElement;
                                         // Stop position is in 1000ths of a percent. For example,
                                         // 50000/100000 gives "0.50", so the result reads
                                         // "0.50:FF4F81BD". Formatting uses the current culture, so
@@ -652,7 +652,7 @@ namespace OpenXmlCOMToolsXY
                                             // An srgbClr stop with any child, such as alpha,
                                             // lumMod or tint, makes the whole fill query return
                                             // empty. Only plain hex stops are converted.
-                                            foreach (var cd in gs.RgbColorModelHex)
+                                            foreach (var colorTransform in gs.RgbColorModelHex)
                                             {
                                                 return string.Empty;
                                             }
@@ -665,15 +665,15 @@ namespace OpenXmlCOMToolsXY
                                             // white.
                                             gsInfo += "FFFFFFFF";
                                         }
-                                        gradtsOptions.Add(gsInfo);
+                                        gradientStops.Add(gsInfo);
                                     }
                                     // When gradFill has no gsLst, hasFillProp is true but
                                     // returnInfomation stays empty, because it was cleared at line
                                     // 532.
                                     returnInfomation = "gradFill," + fillInfo;
-                                    for (int i = 0; i < gradtsOptions.Count; i++)
+                                    for (int i = 0; i < gradientStops.Count; i++)
                                     {
-                                        returnInfomation += "," + gradtsOptions[i];
+                                        returnInfomation += "," + gradientStops[i];
                                     }
                                 }
                                 break;
@@ -681,7 +681,7 @@ namespace OpenXmlCOMToolsXY
                             case "solidFill":
                                 returnInfomation = string.Empty;
                                 hasFillProp = true;
-                                var solidFill = pRs as C.SolidFill;
+                                var solidFill = shapeProperty as C.SolidFill;
                                 if (solidFill.SchemeColor != null)
                                 {
                                     returnInfomation = GetSchemeColorInfomation(solidFill.SchemeColor);
@@ -696,7 +696,7 @@ namespace OpenXmlCOMToolsXY
                                 break;
                             case "blipFill":
                                 returnInfomation = string.Empty;
-                                var blipFill = pRs as C.BlipFill;
+                                var blipFill = shapeProperty as C.BlipFill;
                                 //小花边图片,无任何填充属性
                                 if (blipFill.LastChild is Tile) {
                                     return "";
@@ -707,8 +707,8 @@ namespace OpenXmlCOMToolsXY
                                 {
                                     //1表示有图片区域
                                     returnInfomation +=",1";
-                                    string rString = blipFill.Blip.Embed.Value;
-                                    var part = sli.GetPartById(rString);
+                                    string embedId = blipFill.Blip.Embed.Value;
+                                    var part = sli.GetPartById(embedId);
                                     using (Stream stream = part.GetStream())
                                     using (MemoryStream memory = new MemoryStream())
                                     {
