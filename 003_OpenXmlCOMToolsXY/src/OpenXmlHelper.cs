@@ -930,26 +930,26 @@ namespace OpenXmlCOMToolsXY
                     }
                     if (p.LocalName == txBody)
                     {
-                        foreach (var pN in p)
+                        foreach (var bodyChild in p)
                         {
-                            if (pN.LocalName == "p")
+                            if (bodyChild.LocalName == "p")
                             {
                                 // Walks paragraph → child (run, pPr, endParaRPr) → child (rPr,
                                 // text) → child. This finds fills and effects set on run or
                                 // paragraph properties, but nothing deeper, such as fills inside
                                 // ln.
-                                foreach (var pN1 in pN)
+                                foreach (var paragraphChild in bodyChild)
                                 {
-                                    foreach (var pN2 in pN1)
+                                    foreach (var grandchild in paragraphChild)
                                     {
-                                        foreach (var pN3 in pN2)
+                                        foreach (var greatGrandchild in grandchild)
                                         {
-                                            switch (pN3.LocalName)
+                                            switch (greatGrandchild.LocalName)
                                             {
                                                 case "noFill":
                                                     break;
                                                 case "effectLst":
-                                                    if (pN3.HasChildren)
+                                                    if (greatGrandchild.HasChildren)
                                                     {
                                                         doc.Close();
                                                         return false;
@@ -2472,27 +2472,27 @@ namespace OpenXmlCOMToolsXY
             {
                 if (p.LocalName == "txBody")
                 {
-                    foreach (var p2 in p)
+                    foreach (var bodyChild in p)
                     {
-                        if (p2.LocalName == "p")
+                        if (bodyChild.LocalName == "p")
                         {
-                            foreach (var p3 in p2)
+                            foreach (var paragraphChild in bodyChild)
                             {
-                                if (p3.LocalName == "pPr")
+                                if (paragraphChild.LocalName == "pPr")
                                 {
-                                    foreach (var p4 in p3)
+                                    foreach (var paragraphProperty in paragraphChild)
                                     {
-                                        if (p4.LocalName == "lnSpc")
+                                        if (paragraphProperty.LocalName == "lnSpc")
                                         {
-                                            foreach (var p5 in p4)
+                                            foreach (var spacing in paragraphProperty)
                                             {
-                                                if (p5.LocalName == "spcPct")
+                                                if (spacing.LocalName == "spcPct")
                                                 {
-                                                    returnInfomation = "spcPct|" + (p5 as C.SpacingPercent).Val.InnerText;
+                                                    returnInfomation = "spcPct|" + (spacing as C.SpacingPercent).Val.InnerText;
                                                 }
-                                                if (p5.LocalName == "spcPts")
+                                                if (spacing.LocalName == "spcPts")
                                                 {
-                                                    returnInfomation = "spcPts|" + (p5 as C.SpacingPoints).Val.InnerText;
+                                                    returnInfomation = "spcPts|" + (spacing as C.SpacingPoints).Val.InnerText;
                                                 }
                                             }
                                         }
