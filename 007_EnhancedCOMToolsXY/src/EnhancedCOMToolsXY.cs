@@ -684,38 +684,37 @@ namespace EnhancedCOMToolsXY
 		public string QualityStream(string picFilePath, int width, int height)
 		{
 			string tempPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\ClipPicture1.png";
-			string picfilepath = picFilePath;
 			string tempDirectoryName = tempPath.Substring(0, tempPath.LastIndexOf('\\'));
 			DirectoryInfo tempDir = new DirectoryInfo(tempDirectoryName);
 			if (!tempDir.Exists)
 			{
 				tempDir.Create();
 			}
-			System.Drawing.Bitmap bitmap = new Bitmap(picfilepath);
-			int bitWidth = bitmap.Height;
-			int bitHeight = bitmap.Width;
-			int contrast;
-			int pictureSid;
-			double heightRatio = ((double)bitWidth * 1.0) / ((double)height);
-			double widthRatio = ((double)bitHeight * 1.0) / ((double)width);
+			System.Drawing.Bitmap bitmap = new Bitmap(picFilePath);
+			int thumbHeight = bitmap.Height;
+			int thumbWidth = bitmap.Width;
+			int sourceSide;
+			int targetSide;
+			double heightRatio = (double)thumbHeight / height;
+			double widthRatio = (double)thumbWidth / width;
 			if (heightRatio < widthRatio)
 			{
-				contrast = bitHeight;
-				pictureSid = width;
+				sourceSide = thumbWidth;
+				targetSide = width;
 			}
 			else
 			{
-				contrast = bitWidth;
-				pictureSid = height;
+				sourceSide = thumbHeight;
+				targetSide = height;
 			}
-			double scale = ((double)pictureSid * 1.0) / ((double)contrast);
+			double scale = (double)targetSide / sourceSide;
 			if (scale < 1.0)
 			{
-				bitWidth = (int)((double)bitWidth * scale);
-				bitHeight = (int)((double)bitHeight * scale);
+				thumbHeight = (int)(thumbHeight * scale);
+				thumbWidth = (int)(thumbWidth * scale);
 			}
-			Image thumb = bitmap.GetThumbnailImage(bitHeight, bitWidth, new Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);
-			System.Drawing.Bitmap background = new Bitmap(bitHeight, bitWidth);
+			Image thumb = bitmap.GetThumbnailImage(thumbWidth, thumbHeight, new Image.GetThumbnailImageAbort(ThumbnailCallback), IntPtr.Zero);
+			System.Drawing.Bitmap background = new Bitmap(thumbWidth, thumbHeight);
 			Image outimage = Image.FromHbitmap(background.GetHbitmap());
 			Graphics draw = Graphics.FromImage(outimage);
 			draw.Clear(Color.White);
@@ -738,7 +737,7 @@ namespace EnhancedCOMToolsXY
 					{
 						background.Dispose();
 					}
-					string extension = Path.GetExtension(picfilepath).ToLower();
+					string extension = Path.GetExtension(picFilePath).ToLower();
 					switch (extension)
 					{
 						case ".gif":
