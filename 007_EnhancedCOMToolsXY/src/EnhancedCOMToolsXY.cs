@@ -546,8 +546,7 @@ namespace EnhancedCOMToolsXY
 			if (!string.IsNullOrEmpty(platDir))
 			{
 				string[] files = Directory.GetFiles(platDir, filename, SearchOption.AllDirectories);
-				string[] array = files;
-				foreach (string file in array)
+				foreach (string file in files)
 				{
 					Process.Start(file);
 				}
@@ -563,8 +562,7 @@ namespace EnhancedCOMToolsXY
 
 		public string GetTempFilePath()
 		{
-			string tempFileName = Path.GetTempFileName();
-			return tempFileName;
+			return Path.GetTempFileName();
 		}
 
 		public byte[] LoadFile(string path)
@@ -633,11 +631,11 @@ namespace EnhancedCOMToolsXY
 		public string GetMD5Hash(byte[] data)
 		{
 			MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
-			byte[] array = md5.ComputeHash(data);
+			byte[] hash = md5.ComputeHash(data);
 			StringBuilder stringBuilder = new StringBuilder();
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < hash.Length; i++)
 			{
-				stringBuilder.AppendFormat("{0:X2}", array[i]);
+				stringBuilder.AppendFormat("{0:X2}", hash[i]);
 			}
 			return stringBuilder.ToString();
 		}
@@ -646,14 +644,14 @@ namespace EnhancedCOMToolsXY
 		{
 			Application app = new Application();
 			Microsoft.Office.Interop.PowerPoint._Presentation presentation = app.Presentations.Open(SourceFileName, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoFalse);
-			int n = presentation.Slides.Count;
-			if (n > 120)
+			int slideCount = presentation.Slides.Count;
+			if (slideCount > 120)
 			{
-				return n;
+				return slideCount;
 			}
 			presentation.SaveAs(directoryName, PpSaveAsFileType.ppSaveAsPNG, MsoTriState.msoTrue);
 			presentation.Close();
-			return n;
+			return slideCount;
 		}
 
 		public int PPTPageCount(string SourceFileName, string directoryName)
@@ -662,8 +660,7 @@ namespace EnhancedCOMToolsXY
 			{
 				Application app = new Application();
 				Microsoft.Office.Interop.PowerPoint._Presentation presentation = app.Presentations.Open(SourceFileName, MsoTriState.msoFalse, MsoTriState.msoFalse, MsoTriState.msoFalse);
-				int n = presentation.Slides.Count;
-				return n;
+				return presentation.Slides.Count;
 			}
 			catch
 			{
@@ -776,19 +773,17 @@ namespace EnhancedCOMToolsXY
 		public void GetReducedImage(int Width, int Height, string[] targetFilePath, string[] picfilepath, string commonDataPath)
 		{
 			string value = Width + ("|")+ Height + "†";
-			string[] array = targetFilePath;
-			foreach (string temptarpath in array)
+			foreach (string targetPath in targetFilePath)
 			{
-				value = value + temptarpath + "|";
+				value = value + targetPath + "|";
 			}
 			value += "†";
-			string[] array2 = picfilepath;
-			foreach (string tempfile in array2)
+			foreach (string picPath in picfilepath)
 			{
-				value = value + tempfile + "|";
+				value = value + picPath + "|";
 			}
-			string tempiafopath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\ConvertPhoto.info";
-			using (FileStream fileStream = File.Create(tempiafopath))
+			string infoFilePath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\ConvertPhoto.info";
+			using (FileStream fileStream = File.Create(infoFilePath))
 			{
 				StreamWriter writer = new StreamWriter(fileStream);
 				writer.Write(value);
@@ -796,11 +791,11 @@ namespace EnhancedCOMToolsXY
 				writer.Dispose();
 				writer.Close();
 			}
-			string filepath = tempiafopath;
-			tempiafopath = tempiafopath.Replace(" ", "Ψ");
+			string filepath = infoFilePath;
+			infoFilePath = infoFilePath.Replace(" ", "Ψ");
 			Process process = new Process();
 			process.StartInfo.FileName = commonDataPath;
-			process.StartInfo.Arguments = tempiafopath;
+			process.StartInfo.Arguments = infoFilePath;
 			process.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
 			process.Start();
 			process.WaitForExit();
