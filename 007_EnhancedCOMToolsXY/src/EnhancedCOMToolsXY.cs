@@ -60,9 +60,7 @@ namespace EnhancedCOMToolsXY
 			{
 				if (AppUtil._ConfigAppPath == null)
 				{
-					DirectoryInfo directoryInfo = new DirectoryInfo(AppUtil.AppPath);
-					string fullName = directoryInfo.Parent.FullName;
-					AppUtil._ConfigAppPath = fullName;
+					AppUtil._ConfigAppPath = new DirectoryInfo(AppUtil.AppPath).Parent.FullName;
 				}
 				return AppUtil._ConfigAppPath;
 			}
@@ -114,8 +112,7 @@ namespace EnhancedCOMToolsXY
 			{
 				if (LogUtil._ConfigAppPath == null)
 				{
-					string text = new DirectoryInfo(LogUtil.AppPath).Parent.FullName + "\\";
-					LogUtil._ConfigAppPath = text;
+					LogUtil._ConfigAppPath = new DirectoryInfo(LogUtil.AppPath).Parent.FullName + "\\";
 				}
 				return LogUtil._ConfigAppPath;
 			}
@@ -209,8 +206,7 @@ namespace EnhancedCOMToolsXY
 	{
 		public bool ContainsImage()
 		{
-			bool imageAvailable = Native.IsClipboardFormatAvailable(2u);
-			return imageAvailable;
+			return Native.IsClipboardFormatAvailable(2u);
 		}
 
 		public string GetClipboardFileList()
@@ -341,15 +337,14 @@ namespace EnhancedCOMToolsXY
 			CryptoStream cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write);
 			cryptoStream.Write(clearBytes, 0, clearBytes.Length);
 			cryptoStream.Close();
-			string result = Convert.ToBase64String(memoryStream.ToArray());
-			return result;
+			return Convert.ToBase64String(memoryStream.ToArray());
 		}
 
 		public string Decrypt(string input)
 		{
 			string saltvalue = "saltValue";
 			string pwd = "pwdValue";
-			byte[] valueArray = Convert.FromBase64String(input);
+			byte[] cipherBytes = Convert.FromBase64String(input);
 			byte[] saltBytes = Encoding.UTF8.GetBytes(saltvalue);
 			AesManaged crypto = new AesManaged();
 			Rfc2898DeriveBytes key = new Rfc2898DeriveBytes(pwd, saltBytes);
@@ -359,12 +354,11 @@ namespace EnhancedCOMToolsXY
 			crypto.IV = key.GetBytes(crypto.BlockSize / 8);
 			ICryptoTransform transform = crypto.CreateDecryptor();
 			MemoryStream memoryStream = new MemoryStream();
-			CryptoStream wss_stream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write);
-			wss_stream.Write(valueArray, 0, valueArray.Length);
-			wss_stream.Close();
+			CryptoStream cryptoStream = new CryptoStream(memoryStream, transform, CryptoStreamMode.Write);
+			cryptoStream.Write(cipherBytes, 0, cipherBytes.Length);
+			cryptoStream.Close();
 			byte[] bytes = memoryStream.ToArray();
-			string value = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
-			return value;
+			return Encoding.UTF8.GetString(bytes, 0, bytes.Length);
 		}
 
 		public static void Binary_Serialize(string filename, object obj)
@@ -408,8 +402,7 @@ namespace EnhancedCOMToolsXY
 			using (FileStream fileStream = new FileStream(filename, FileMode.Open, FileAccess.Read))
 			{
 				XmlSerializer xmlSerializer = new XmlSerializer(type);
-				object result = xmlSerializer.Deserialize(fileStream);
-				return result;
+				return xmlSerializer.Deserialize(fileStream);
 			}
 		}
 	}
