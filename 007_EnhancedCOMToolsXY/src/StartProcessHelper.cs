@@ -32,12 +32,12 @@ namespace EnhancedCOMToolsXY
             }
             Process p = Process.Start(path);
 
-            bool b = false;
+            bool done = false;
             do
             {
                 Process[] processes = Process.GetProcessesByName("Flush");
-                if (processes.Length == 0 && File.Exists(filePath)) b = true;
-            } while (b == false);
+                if (processes.Length == 0 && File.Exists(filePath)) done = true;
+            } while (done == false);
             try
             {
                 string fileText = "";
@@ -68,7 +68,7 @@ namespace EnhancedCOMToolsXY
             {
                 ProcessStartInfo processStartInfo = new ProcessStartInfo(path, arguments);
                 processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                Process p = Process.Start(processStartInfo);
+                Process.Start(processStartInfo);
             }
             catch (Exception ex)
             {
@@ -84,7 +84,7 @@ namespace EnhancedCOMToolsXY
                 processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
                 processStartInfo.UseShellExecute = false;
                 processStartInfo.CreateNoWindow = true;
-                Process p = Process.Start(processStartInfo);
+                Process.Start(processStartInfo);
             }
             catch (Exception ex)
             {
@@ -108,14 +108,14 @@ namespace EnhancedCOMToolsXY
                     if (!StartedEx.HasExited) StartedEx.Kill();
                     ProcessStartInfo processStartInfo = new ProcessStartInfo(path, arguments);
                     processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                    Process p = Process.Start(processStartInfo);
+                    Process.Start(processStartInfo);
                     StartedEx = null;
                 }
                 else
                 {
                     ProcessStartInfo processStartInfo = new ProcessStartInfo(path, arguments);
                     processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                    Process p = Process.Start(processStartInfo);
+                    Process.Start(processStartInfo);
                     StartedEx = null;
                 }
             }
@@ -139,13 +139,13 @@ namespace EnhancedCOMToolsXY
                 }
             }
             ProcessStartInfo processStartInfo = new ProcessStartInfo(path, arguments);
-            Process p1 = Process.Start(processStartInfo);
+            Process.Start(processStartInfo);
         }
 
         public bool IsExitProcess(string name)
         {
-            Process[] p = Process.GetProcessesByName(name);
-            if (p.Length >= 1)
+            Process[] processes = Process.GetProcessesByName(name);
+            if (processes.Length >= 1)
             {
                 return true;
             }
@@ -156,10 +156,10 @@ namespace EnhancedCOMToolsXY
         {
             try
             {
-                Process[] p = Process.GetProcessesByName(processName);
-                foreach (Process p2 in p)
+                Process[] processes = Process.GetProcessesByName(processName);
+                foreach (Process process in processes)
                 {
-                    p2.Kill();
+                    process.Kill();
                 }
             }
             catch(Exception ex)
