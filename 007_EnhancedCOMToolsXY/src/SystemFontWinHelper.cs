@@ -14,25 +14,24 @@ namespace EnhancedCOMToolsXY
         public string GetCourseUsedFonts(string fontFamilystr)
         {
             string fontInfoResult = string.Empty;
-            var currentUserFontsSubKey = Registry.LocalMachine.OpenSubKey("SOFTWARE").OpenSubKey("Microsoft").OpenSubKey("Windows NT").OpenSubKey("CurrentVersion").OpenSubKey("Fonts");
-            var currentUserFontsSubKey1 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Fonts");
-            var fontEntityNames = currentUserFontsSubKey1.GetValueNames();
+            var fontsKey = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion\\Fonts");
+            var fontEntityNames = fontsKey.GetValueNames();
             var fonts = fontFamilystr.Split(new char[] { '、' }, StringSplitOptions.RemoveEmptyEntries).ToList();
             foreach (var fontFamily in fonts)
             {
                 //查找所有字体包含的文本,优先匹配文件名
-                var fontReginsterName = fontEntityNames.FirstOrDefault(k => k.Substring(0, k.IndexOf('(') == -1 ? k.Length : k.IndexOf('(')).Replace(" ", "").ToLower() == fontFamily.Replace(" ", "").ToLower());
-                if (!string.IsNullOrEmpty(fontReginsterName))
+                var fontRegistryName = fontEntityNames.FirstOrDefault(k => k.Substring(0, k.IndexOf('(') == -1 ? k.Length : k.IndexOf('(')).Replace(" ", "").ToLower() == fontFamily.Replace(" ", "").ToLower());
+                if (!string.IsNullOrEmpty(fontRegistryName))
                 {
-                    var fontEntityName = currentUserFontsSubKey1.GetValue(fontReginsterName).ToString();
+                    var fontEntityName = fontsKey.GetValue(fontRegistryName).ToString();
                     fontInfoResult += fontFamily + "|" + fontEntityName + "|" + GetFontEntitySize(fontEntityName) + "、";
                 }
                 else
                 {
-                    foreach (var fI in fontEntityNames)
+                    foreach (var valueName in fontEntityNames)
                     {
-                        var fontEntityName = currentUserFontsSubKey1.GetValue(fI).ToString();
-                        if (fontEntityName.Replace(" ", "").ToLower().Contains(fontFamily.Replace(" ", "").ToLower()) || fI.Replace(" ", "").ToLower().Contains(fontFamily.Replace(" ", "").ToLower()))
+                        var fontEntityName = fontsKey.GetValue(valueName).ToString();
+                        if (fontEntityName.Replace(" ", "").ToLower().Contains(fontFamily.Replace(" ", "").ToLower()) || valueName.Replace(" ", "").ToLower().Contains(fontFamily.Replace(" ", "").ToLower()))
                         {
                             fontInfoResult += fontFamily + "|" + fontEntityName + "|" + GetFontEntitySize(fontEntityName) + "、";
                             break;

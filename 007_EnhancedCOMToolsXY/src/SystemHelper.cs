@@ -45,9 +45,9 @@ namespace EnhancedCOMToolsXY
             Microsoft.Win32.RegistryKey key;
             key = Microsoft.Win32.Registry.LocalMachine;
             key = key.OpenSubKey(@"software\Microsoft\Internet Explorer");
-            var ss = (string)key.GetValue("Version");
+            var version = (string)key.GetValue("Version");
             key.Close();
-            return ss;
+            return version;
         }
 
         public string GetAesKey(string key)
@@ -120,7 +120,7 @@ namespace EnhancedCOMToolsXY
             s = s.Replace(" ", "");
             byte[] buffer = new byte[s.Length / 2];
             for (int i = 0; i < s.Length; i += 2)
-                buffer[i / 2] = (byte)Convert.ToByte(s.Substring(i, 2), 16);
+                buffer[i / 2] = Convert.ToByte(s.Substring(i, 2), 16);
             return buffer;
         }
         public string ByteArrayToHexString(byte[] data)

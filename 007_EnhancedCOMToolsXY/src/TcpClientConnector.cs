@@ -42,9 +42,9 @@ namespace EnhancedCOMToolsXY
 
         private bool IsConnected()
         {
-            int i = 0;
+            int connectionDescription = 0;
             //判断网络是否连接
-            bool isConnected = InternetGetConnectedState(out i, 0);
+            bool isConnected = InternetGetConnectedState(out connectionDescription, 0);
             return isConnected;
         }
     }
