@@ -11,9 +11,9 @@ namespace EnhancedCOMToolsXY
             try
             {
                 IniOP ini = new IniOP();
-                string r = ini.ReadValue(strKey, strSubKey, strPath);
+                string value = ini.ReadValue(strKey, strSubKey, strPath);
                 ini = null;
-                return r;
+                return value;
             }
             catch (System.Exception ee)
             {

@@ -51,8 +51,8 @@ namespace EnhancedCOMToolsXY
             {
                 using (var speech = new Microsoft.Speech.Synthesis.SpeechSynthesizer())
                 {
-                    ReadOnlyCollection<Microsoft.Speech.Synthesis.InstalledVoice> msVoices = speech.GetInstalledVoices();
-                    foreach (var voice in msVoices)
+                    ReadOnlyCollection<Microsoft.Speech.Synthesis.InstalledVoice> installedVoices = speech.GetInstalledVoices();
+                    foreach (var voice in installedVoices)
                     {
                         resultText += voice.VoiceInfo.Name+"|";
                     }
@@ -84,8 +84,8 @@ namespace EnhancedCOMToolsXY
             {
                 using (var speech = new Microsoft.Speech.Synthesis.SpeechSynthesizer())
                 {
-                    ReadOnlyCollection<Microsoft.Speech.Synthesis.InstalledVoice> msVoices = speech.GetInstalledVoices();
-                    foreach (var voice in msVoices)
+                    ReadOnlyCollection<Microsoft.Speech.Synthesis.InstalledVoice> installedVoices = speech.GetInstalledVoices();
+                    foreach (var voice in installedVoices)
                     {
                         voiceList.Add(voice.VoiceInfo.Name);
                     }
@@ -187,8 +187,8 @@ namespace EnhancedCOMToolsXY
                 fileInfo = new FileInfo(path);
                 long fileSize = fileInfo.Length;//文件大小
                 ConvertWavToMp3(path, fileName, commonDataPath, waveFilePath);
-                FileInfo timeMp3FileInfo = new FileInfo(path);
-                timeMp3FileInfo.Delete();
+                FileInfo wavFileInfo = new FileInfo(path);
+                wavFileInfo.Delete();
             }
             return fileInfo;
         }
@@ -365,11 +365,7 @@ namespace EnhancedCOMToolsXY
             {
                 using (var reader = new Mp3FileReader(inputpath))
                 {
-                    var new_file_name = outputPath;
-                    var target_wave_format = reader.WaveFormat;
-                    var lame_config = new LameConfig { Scale = float.Parse(voice) };
-
-                    using (var writer = new LameMP3FileWriter(new_file_name, target_wave_format, lame_config))
+                    using (var writer = new LameMP3FileWriter(outputPath, reader.WaveFormat, new LameConfig { Scale = float.Parse(voice) }))
                     {
                         reader.CopyTo(writer);
 
