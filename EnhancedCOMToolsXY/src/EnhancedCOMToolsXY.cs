@@ -81,10 +81,9 @@ namespace EnhancedCOMToolsXY
 			{
 				if (string.IsNullOrEmpty(LogUtil.logFileName))
 				{
-					string text = "EnhancedCOMToolsXY_";
 					DateTime now = DateTime.Now;
 					now = now.ToLocalTime();
-					LogUtil.logFileName = text + now.ToString("yyyyMMddhhmmss");
+					LogUtil.logFileName = "EnhancedCOMToolsXY_" + now.ToString("yyyyMMddhhmmss");
 				}
 				return LogUtil.logFileName;
 			}
@@ -123,32 +122,25 @@ namespace EnhancedCOMToolsXY
 			try
 			{
 				string dirName = "KeLogs";
-				message = string.Concat(new string[]
-				{
-					"【",
-					DateTime.Now.ToString("hh_mm_ss"),
-					"】【",
-					message,
-					"】"
-				});
+				message = "【" + DateTime.Now.ToString("hh_mm_ss") + "】【" + message + "】";
 				Stream stream = null;
-				string text = LogUtil.ConfigFileAddress + "\\" + dirName + "\\";
+				string logPath = LogUtil.ConfigFileAddress + "\\" + dirName + "\\";
 				try
 				{
 					if (stream == null)
 					{
-						if (!Directory.Exists(text))
+						if (!Directory.Exists(logPath))
 						{
-							Directory.CreateDirectory(text);
+							Directory.CreateDirectory(logPath);
 						}
-						text = text + "\\" + LogUtil.LogFileName + ".log";
-						if (File.Exists(text))
+						logPath = logPath + "\\" + LogUtil.LogFileName + ".log";
+						if (File.Exists(logPath))
 						{
-							stream = new FileStream(text, FileMode.Append);
+							stream = new FileStream(logPath, FileMode.Append);
 						}
 						else
 						{
-							stream = new FileStream(text, FileMode.OpenOrCreate);
+							stream = new FileStream(logPath, FileMode.OpenOrCreate);
 						}
 					}
 				}
@@ -175,13 +167,13 @@ namespace EnhancedCOMToolsXY
 
 		public static void SaveExceptionLogToLocal(string actionName, Exception ex)
 		{
-			string text = actionName + "\r\n";
-			text = text + ex.Message + "\r\n" + ex.StackTrace;
+			string message = actionName + "\r\n";
+			message = message + ex.Message + "\r\n" + ex.StackTrace;
 			if (ex.InnerException != null)
 			{
-				text = text + "\r\n" + ex.InnerException.Message + "\r\n" + ex.InnerException.StackTrace;
+				message = message + "\r\n" + ex.InnerException.Message + "\r\n" + ex.InnerException.StackTrace;
 			}
-			LogUtil.SaveLogToLocal(text);
+			LogUtil.SaveLogToLocal(message);
 		}
 	}
 }
@@ -436,20 +428,20 @@ namespace EnhancedCOMToolsXY
 				string message = ex.Message + "\r\n";
 				message = message + ex.StackTrace + "\r\n";
 				string dirName = "KeLogs";
-				string text = AppUtil.ConfigFileAddress + dirName + "\\";
-				if (!Directory.Exists(text))
+				string logPath = AppUtil.ConfigFileAddress + dirName + "\\";
+				if (!Directory.Exists(logPath))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(logPath);
 				}
-				text = text + "\\" + ErrorUtil.LogFileName + ".log";
+				logPath = logPath + "\\" + ErrorUtil.LogFileName + ".log";
 				Stream stream = null;
-				if (File.Exists(text))
+				if (File.Exists(logPath))
 				{
-					stream = new FileStream(text, FileMode.Append);
+					stream = new FileStream(logPath, FileMode.Append);
 				}
 				else
 				{
-					stream = new FileStream(text, FileMode.OpenOrCreate);
+					stream = new FileStream(logPath, FileMode.OpenOrCreate);
 				}
 				if (stream != null)
 				{
@@ -475,20 +467,20 @@ namespace EnhancedCOMToolsXY
 			try
 			{
 				string dirName = "KeLogs";
-				string text = AppUtil.ConfigFileAddress + dirName + "\\";
-				if (!Directory.Exists(text))
+				string logPath = AppUtil.ConfigFileAddress + dirName + "\\";
+				if (!Directory.Exists(logPath))
 				{
-					Directory.CreateDirectory(text);
+					Directory.CreateDirectory(logPath);
 				}
-				text = text + "\\" + ErrorUtil.LogFileName + ".log";
+				logPath = logPath + "\\" + ErrorUtil.LogFileName + ".log";
 				Stream stream = null;
-				if (File.Exists(text))
+				if (File.Exists(logPath))
 				{
-					stream = new FileStream(text, FileMode.Append);
+					stream = new FileStream(logPath, FileMode.Append);
 				}
 				else
 				{
-					stream = new FileStream(text, FileMode.OpenOrCreate);
+					stream = new FileStream(logPath, FileMode.OpenOrCreate);
 				}
 				if (stream != null)
 				{
@@ -765,7 +757,7 @@ namespace EnhancedCOMToolsXY
 
 		public void GetReducedImage(int Width, int Height, string[] targetFilePath, string[] picfilepath, string commonDataPath)
 		{
-			string value = Width + ("|")+ Height + "†";
+			string value = Width + "|" + Height + "†";
 			foreach (string targetPath in targetFilePath)
 			{
 				value = value + targetPath + "|";
