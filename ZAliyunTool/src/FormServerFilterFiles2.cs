@@ -166,8 +166,8 @@ namespace ZAliyunTool
                 {
                     try
                     {
-                        var ss = item.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToArray();
-                        ServerFileNameKeyValues.Add(ss[0], ss[1]);
+                        var keyValue = item.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries).ToArray();
+                        ServerFileNameKeyValues.Add(keyValue[0], keyValue[1]);
                     }
                     catch (Exception ex)
                     {
@@ -256,14 +256,14 @@ namespace ZAliyunTool
             if (Args.Length > 0)
             {
 
-                string str = "";
+                string joinedArgs = "";
                 for (int i = 0; i < Args.Length; i++)
                 {
-                    str += Args[i] + " ";
+                    joinedArgs += Args[i] + " ";
                 }
-                str = str.TrimEnd(' ');
+                joinedArgs = joinedArgs.TrimEnd(' ');
 
-                var myargs = str.Split(new char[] { '|' });
+                var myargs = joinedArgs.Split(new char[] { '|' });
                 FilePath = myargs[0] + "\\";
                 ServerFilePath = myargs[1];
                 BucketName = myargs[2];
@@ -299,20 +299,20 @@ namespace ZAliyunTool
 
         void SaveInfoZAliyunToolInfo(string value = "")
         {
-            string str = "";
+            string content = "";
             if (ListNeedUploadFiles.Count > 0)
             {
-                str = "0";
+                content = "0";
             }
             else
             {
-                str = "1";
+                content = "1";
             }
             if (!string.IsNullOrEmpty(value))
             {
-                str = value;
+                content = value;
             }
-            SaveContent(str);
+            SaveContent(content);
         }
 
         /// <summary>
@@ -1127,8 +1127,8 @@ namespace ZAliyunTool
                 }
                 catch (Exception ex)
                 {
-                    var request1 = new Aliyun.OSS.InitiateMultipartUploadRequest(BucketName, key, metadata);
-                    var result = CurrentClient.InitiateMultipartUpload(request1);
+                    var request = new Aliyun.OSS.InitiateMultipartUploadRequest(BucketName, key, metadata);
+                    var result = CurrentClient.InitiateMultipartUpload(request);
                     CurrentFileInfo.UploadId = result.UploadId;
                     lstParts.Clear();
                 }

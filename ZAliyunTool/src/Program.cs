@@ -117,8 +117,8 @@ namespace ZAliyunTool
                         using (FileStream fs = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
                         {
                             StreamReader reader = new StreamReader(fs);
-                            string str = reader.ReadToEnd();
-                            strings = str.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                            string content = reader.ReadToEnd();
+                            strings = content.Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                             reader.Close();
                         }
                         if (strings != null && strings.Length > 1)
